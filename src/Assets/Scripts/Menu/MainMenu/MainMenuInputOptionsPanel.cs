@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MainMenuInputOptionsPanel : BaseMenuPanel
+{
+    public MenuPiano menuPiano;
+
+    public override void OnGoBack()
+    {
+        if( menuPiano.waitingForInput)
+        {
+            menuPiano.CancelInput();
+        }
+        else
+        {
+            base.OnGoBack();
+        }
+    }
+}

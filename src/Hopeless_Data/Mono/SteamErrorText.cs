@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class SteamErrorText : MonoBehaviour
+{
+	private void Awake()
+	{
+		this.exitAllowTime = Time.unscaledTime + 2f;
+	}
+
+	private void Update()
+	{
+		if (Time.unscaledTime < this.exitAllowTime)
+		{
+			return;
+		}
+		bool flag = false;
+		for (KeyCode keyCode = KeyCode.Joystick1Button0; keyCode <= KeyCode.Joystick8Button19; keyCode++)
+		{
+			if (Input.GetKeyDown(keyCode))
+			{
+				flag = true;
+				break;
+			}
+		}
+		if (Input.anyKeyDown || !string.IsNullOrEmpty(Input.inputString) || Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1) || flag || Input.touchCount > 0)
+		{
+			if (DebuggerLog.GlobalLog)
+			{
+				Debug.Log("Quit");
+			}
+			Application.Quit();
+		}
+	}
+
+	private float exitAllowTime;
+}

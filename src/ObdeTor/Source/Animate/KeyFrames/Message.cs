@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class Message
+{
+    public int id;
+    public string msg;
+}

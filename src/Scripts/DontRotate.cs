@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DontRotate : MonoBehaviour {
+	void LateUpdate () {
+      transform.rotation = Quaternion.identity;
+	}
+}
