@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class AutoSearchButton : GUIButton {
 
-    public Sprite[] toggle;
+    public UnityEngine.Sprite[] toggle;
     public Image buttonBkg;
     public Image timerBkg;
     public Text timerText;

@@ -8,14 +8,14 @@ public class BaseButton : MonoBehaviour
 	public float width = 2.0f;
 	public Color backgroundColor;
 	public Text text;
-	public Button button;
+	public UnityEngine.UI.Button button;
 	public bool autoResize = false;
 	
 	void Awake()
 	{
 		if(button == null)
 		{
-			button = GetComponent<Button>();
+			button = GetComponent<UnityEngine.UI.Button>();
 		}
 	}
 	

@@ -1,6 +1,6 @@
 using UnityEngine.UI;
 
-public class UIButtonBase : Button
+public class UIButtonBase : UnityEngine.UI.Button
 {
     public CharacterSelectScene characterSelect;
     public Enums.Figure figure;

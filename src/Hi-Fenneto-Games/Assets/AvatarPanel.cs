@@ -10,7 +10,7 @@ public class AvatarPanel : MonoBehaviour {
     public Text avatarRank;
     public Text skillChangeText;
 
-    public Sprite DefaultSprite;
+    public UnityEngine.Sprite DefaultSprite;
 
     public static readonly Color32 positiveColor = new Color32(143, 213, 255, 255);
     public static readonly Color32 negativeColor = new Color32(255, 143, 143, 255);
@@ -32,7 +32,7 @@ public class AvatarPanel : MonoBehaviour {
             return;
         }
 
-        avatar.sprite = Sprite.Create(
+        avatar.sprite = UnityEngine.Sprite.Create(
             tex,
             new Rect(0,0,tex.width,tex.height),
             new Vector2(0,0)

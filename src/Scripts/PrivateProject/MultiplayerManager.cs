@@ -46,8 +46,8 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient, INetworkReceive
     byte[] data = new byte[20];
     public Enums.Figure Player1Figure = Enums.Figure.Khapar;
     public Enums.Figure Player2Figure = Enums.Figure.Jarry;
-    [HideInInspector] public Sprite player1Avatar;
-    [System.NonSerialized] [HideInInspector] public Sprite player2Avatar;
+    [HideInInspector] public UnityEngine.Sprite player1Avatar;
+    [System.NonSerialized] [HideInInspector] public UnityEngine.Sprite player2Avatar;
     [HideInInspector] public string player1Name = string.Empty;
     [HideInInspector] public string player1Rank = "0";
     [HideInInspector] public string player1Skill = "0";

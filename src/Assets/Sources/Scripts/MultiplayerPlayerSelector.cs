@@ -10,7 +10,7 @@ public class MultiplayerPlayerSelector : MonoBehaviour
     public PlayerID playerId;
 
     public Text readyText;
-    public Button readyButton;
+    public UnityEngine.UI.Button readyButton;
     public MultiplayerAvatarPanel avatarPanel;
     public Image readyButtonSelectedImage;
 

@@ -19,12 +19,12 @@ public class DifficultySelect : MonoBehaviour
     /// <summary>
     /// Next level button
     /// </summary>
-    public Button next;
+    public UnityEngine.UI.Button next;
 
     /// <summary>
     /// Previous level button
     /// </summary>
-    public Button prev;
+    public UnityEngine.UI.Button prev;
 
     /// <summary>
     /// Array of level buttons

@@ -35,7 +35,7 @@ public class GoogleMultiplayerPlayerSelector : MonoBehaviour {
     /// </summary>
     public Text ReadyText;
 
-	public Button ReadyButton;
+	public UnityEngine.UI.Button ReadyButton;
 	public Image ReadyButtonSelectedImage;
 	public PlayerReadyButton ReadyButtonTimer;
 
@@ -82,10 +82,10 @@ public class GoogleMultiplayerPlayerSelector : MonoBehaviour {
 
         string avatarUrl = PlayGamesPlatform.Instance.GetUserImageUrl();
 
-        Sprite avatar = Sprite.Create(DefaultAvatar, new Rect(0, 0, DefaultAvatar.width, DefaultAvatar.height), new Vector2(0, 0));
+        UnityEngine.Sprite avatar = UnityEngine.Sprite.Create(DefaultAvatar, new Rect(0, 0, DefaultAvatar.width, DefaultAvatar.height), new Vector2(0, 0));
 
         if(localUser.image != null)
-            avatar = Sprite.Create(localUser.image, new Rect(0, 0, localUser.image.width, localUser.image.height), new Vector2(0, 0));
+            avatar = UnityEngine.Sprite.Create(localUser.image, new Rect(0, 0, localUser.image.width, localUser.image.height), new Vector2(0, 0));
 
         yield return new WaitUntil(() => avatar != null);
 
@@ -141,7 +141,7 @@ public class GoogleMultiplayerPlayerSelector : MonoBehaviour {
 
         StartCoroutine(DownloadImage(opponentAvatarUrl, 1));
 
-        Sprite avatar = Sprite.Create(images[1], new Rect(0, 0, images[1].width, images[1].height), Vector2.zero);
+        UnityEngine.Sprite avatar = UnityEngine.Sprite.Create(images[1], new Rect(0, 0, images[1].width, images[1].height), Vector2.zero);
 
         MultiplayerManager.Instance.oppLastSkill = int.Parse(opponentData[2]);
         Player2Avatar.avatarName.text = opponentData[0];

@@ -148,7 +148,7 @@ public class MultiplayerAvatarPanel : AvatarPanel
 		gradient.color = imLobbyOwner ? LobbyOwnerColor : LobbyMemberColor;
 	}
 
-    public void ShowAvatar(Sprite image)
+    public void ShowAvatar(UnityEngine.Sprite image)
     {
         avatar.sprite = image;
     }

@@ -62,7 +62,7 @@ public class MainMenuMainPanel : BaseMenuPanel
         }
         else
         {
-            toast.CreateToast("You are not logged in!");
+            toast.CreateToast("You are not logged in!", 0);
         }
     }
 

@@ -6,7 +6,7 @@ public class MultiplayerMessagePanel : MonoBehaviour
 {
     public Text message;
     public Text waitingIndicator;
-    public Button backButton;
+    public UnityEngine.UI.Button backButton;
 
     private static readonly string[] indicators = { ".", "..", "..." };
 

@@ -63,7 +63,7 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 	private bool peerReady = false;
 
 	public Transform[] playerSlots;
-	public GameFigure[] singlePlayerFigures;
+	public BaseFigure[] singlePlayerFigures;
 
 	private List<int> releaseNotePathList = new List<int>();
 
@@ -798,7 +798,7 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 
 	public void CheatFinish(float advantage = 1f)
 	{
-		if( gameGUI.gameState == Enums.GameState.Game ) 
+		if( gameGUI.gameState == GameGUI.GameState.Play ) 
 		{
 			if(DebuggerLog.GlobalLog) Debug.Log("FINISHED " + advantage);
 			if( musicAudioSource.isPlaying ) musicAudioSource.Stop();
@@ -810,7 +810,7 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 
 	public void CheatSpecial(bool isChopinAttacker)
 	{
-		if( gameGUI.gameState == Enums.GameState.Game )
+		if( gameGUI.gameState == GameGUI.GameState.Play )
 		{
 			gameGUI.Cheat_ShowSpecial(isChopinAttacker);
 		}

@@ -324,7 +324,7 @@ public class CutsceneController : BaseCutsceneController
 		else if (Saver.Instance.movieBackToMenuOverride || movieFinishMode == MovieFinishedMode.BackToMenu)
 		{
 			Saver.Instance.sceneToLoad = 1;
-			if (Saver.Instance.Mode == Enums.GameMode.Story)
+			if (Saver.Instance.Mode == GameMode.SinglePlayer)
 			{
 				Saver.Instance.justBeatTheGame = movieFinishMode == MovieFinishedMode.BackToMenu;
 				if (Saver.Instance.justBeatTheGame && Saver.Instance.ContinueDifficulty < Enums.Difficulty.Extreme)

@@ -7,8 +7,8 @@ public class ContinueBox : MonoBehaviour
     public Image number1;
     public Image number2;
 
-    public Sprite[] numbers;
-    public Sprite[] levels;
+    public UnityEngine.Sprite[] numbers;
+    public UnityEngine.Sprite[] levels;
     public GameObject[] difficulties;
 
     public void SetAvailable(bool available)

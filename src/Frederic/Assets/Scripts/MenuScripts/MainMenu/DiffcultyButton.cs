@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class DiffcultyButton : MonoBehaviour
 {
-    public Button button;
+    public UnityEngine.UI.Button button;
     public Text score;
     public GameObject[] stars;
 

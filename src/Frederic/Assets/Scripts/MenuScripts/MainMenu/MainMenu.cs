@@ -29,7 +29,7 @@ public class MainMenu : MonoBehaviour
     public Image speakersImage;
     public Image headphonesImage;
     public Collider2D backButtonCollider;
-    public Button backButtonScript;
+    public UnityEngine.UI.Button backButtonScript;
     public AudioSource musicAudioSource;
     
     MenuPanel currentPanel;

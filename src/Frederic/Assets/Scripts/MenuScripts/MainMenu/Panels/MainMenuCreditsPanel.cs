@@ -10,7 +10,7 @@ public class MainMenuCreditsPanel : BaseMenuPanel
     {
         base.Initialize();
 
-        version.text = "v. 1.1";
+        version.Text = "v. 1.1";
     }
 
     public override void Show()

@@ -7,7 +7,7 @@ public class StageSelect : MonoBehaviour
     public Enums.FredericLevel selectedLevel;
     public Image stageImage;
     public Text songName;
-    public Sprite[] stages;
+    public UnityEngine.Sprite[] stages;
     public static string[] SongNames = new string[]{
         "Preludium E-moll Op. 28 Nr 4",
         "Polonez A-dur Op. 40 Nr 1",

@@ -1,0 +1,4 @@
+/// <summary>
+/// Called by a LobbyTimer when its time is up, with the timer's type (MultiplayerManager.OnLobbyTimer).
+/// </summary>
+public delegate void OnLobbyTimer(LobbyTimerType timerType);
