@@ -7,8 +7,6 @@ namespace Steamworks {
     public sealed class Callback<T> {
         public delegate void DispatchDelegate(T param);
 
-        static readonly List<Callback<T>> registered = new List<Callback<T>>();
-
         readonly DispatchDelegate func;
 
         Callback(DispatchDelegate func) {
@@ -20,12 +18,12 @@ namespace Steamworks {
                 throw new ArgumentNullException("func");
             }
             Callback<T> callback = new Callback<T>(func);
-            registered.Add(callback);
+            CallbackQueue.Registered(typeof(T)).Add(callback);
             return callback;
         }
 
         internal static void Dispatch(T param) {
-            foreach (Callback<T> callback in registered.ToArray()) {
+            foreach (Callback<T> callback in CallbackQueue.Registered(typeof(T)).ToArray()) {
                 callback.func(param);
             }
         }
@@ -34,8 +32,6 @@ namespace Steamworks {
     /// <summary>Receives the result of the one API call it is set for.</summary>
     public sealed class CallResult<T> {
         public delegate void APIDispatchDelegate(T param, bool bIOFailure, SteamAPICall_t hSteamAPICall);
-
-        static readonly Dictionary<ulong, CallResult<T>> waiting = new Dictionary<ulong, CallResult<T>>();
 
         APIDispatchDelegate func;
         ulong call;
@@ -54,20 +50,21 @@ namespace Steamworks {
                 this.func = func;
             }
             if (call != 0UL) {
-                waiting.Remove(call);
+                CallbackQueue.waiting.Remove(call);
             }
             call = hAPICall.m_SteamAPICall;
             if (call != 0UL) {
-                waiting[call] = this;
+                CallbackQueue.waiting[call] = this;
             }
         }
 
         internal static void Dispatch(SteamAPICall_t hAPICall, T param) {
-            CallResult<T> result;
-            if (hAPICall.m_SteamAPICall == 0UL || !waiting.TryGetValue(hAPICall.m_SteamAPICall, out result)) {
+            object waiter;
+            if (hAPICall.m_SteamAPICall == 0UL || !CallbackQueue.waiting.TryGetValue(hAPICall.m_SteamAPICall, out waiter)) {
                 return;
             }
-            waiting.Remove(hAPICall.m_SteamAPICall);
+            CallResult<T> result = (CallResult<T>)waiter;
+            CallbackQueue.waiting.Remove(hAPICall.m_SteamAPICall);
             result.call = 0UL;
             if (result.func != null) {
                 result.func(param, false, hAPICall);
@@ -77,8 +74,20 @@ namespace Steamworks {
 
     /// <summary>Results waiting for the next SteamAPI.RunCallbacks, in the order they were made.</summary>
     internal static class CallbackQueue {
-        static readonly Queue<Action> queue = new Queue<Action>();
+        static Queue<Action> queue = new Queue<Action>();
         static ulong lastCall;
+        static Dictionary<Type, List<object>> registered = new Dictionary<Type, List<object>>();
+        internal static Dictionary<ulong, object> waiting = new Dictionary<ulong, object>();
+
+        /// <summary>The Callback&lt;T&gt; objects created for a result type.</summary>
+        public static List<object> Registered(Type type) {
+            List<object> list;
+            if (!registered.TryGetValue(type, out list)) {
+                list = new List<object>();
+                registered[type] = list;
+            }
+            return list;
+        }
 
         /// <summary>A new API call handle (never 0).</summary>
         public static SteamAPICall_t NewCall() {

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 namespace Steamworks {
     public static class SteamUserStats {
-        static readonly Dictionary<ulong, LeaderboardEntry_t[]> downloadedEntries = new Dictionary<ulong, LeaderboardEntry_t[]>();
-        static readonly Dictionary<ulong, int[][]> downloadedDetails = new Dictionary<ulong, int[][]>();
+        static Dictionary<ulong, LeaderboardEntry_t[]> downloadedEntries = new Dictionary<ulong, LeaderboardEntry_t[]>();
+        static Dictionary<ulong, int[][]> downloadedDetails = new Dictionary<ulong, int[][]>();
         static ulong lastDownload;
 
         static UserStatsStore Store {

@@ -75,7 +75,7 @@ namespace UnityEngine {
             objects.Add(go);
         }
 
-        internal static IEnumerable<GameObject> LiveObjects() {
+        public static IEnumerable<GameObject> LiveObjects() {
             foreach (GameObject go in objects.ToArray()) {
                 if (!go.destroyed) yield return go;
             }
@@ -487,7 +487,12 @@ namespace UnityEngine {
 
         /// <summary>Loads a scene of the list now: Single mode destroys what is not kept, builds the scene, wakes it
         /// and sends OnLevelWasLoaded.</summary>
-        public static void LoadSceneNow(int index, LoadSceneMode mode) {
+        public static void LoadSceneNow(int index, LoadSceneMode mode) { LoadSceneNow(index, mode, scenes[index].Value); }
+
+        /// <summary>Starts the player at a scene that is not in the build's list (build index -1).</summary>
+        public static void LoadSceneNow(Action build) { LoadSceneNow(-1, LoadSceneMode.Single, build); }
+
+        static void LoadSceneNow(int index, LoadSceneMode mode, Action build) {
             if (mode == LoadSceneMode.Single) {
                 foreach (GameObject go in objects.ToArray()) {
                     if (!go.destroyed && go.transform.parentTransform == null && !go.keepOnLoad) DestroyNow(go);
@@ -503,7 +508,7 @@ namespace UnityEngine {
             using (DeferAwake()) {
                 buildingScene = index;
                 try {
-                    scenes[index].Value();
+                    build();
                 }
                 finally {
                     buildingScene = -1;
@@ -578,7 +583,7 @@ namespace UnityEngine {
                         started.Add(mb);
                         any = true;
                         object result = Invoke(mb, "Start");
-                        if (result is IEnumerator && !mb.destroyed && mb.gameObject.activeInHierarchy) StartCoroutine(mb, (IEnumerator)result, "Start");
+                        if (result is IEnumerator && !mb.destroyed && mb.gameObject.activeInHierarchy) StartCoroutine(mb, (IEnumerator)result, null);
                     }
                 }
             }

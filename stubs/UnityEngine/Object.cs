@@ -171,6 +171,13 @@ namespace UnityEngine {
             }
             Type type = value.GetType();
             if (type.IsValueType || value is string) return value;
+            Delegate d = value as Delegate;
+            if (d != null) {
+                // a listener wired on a prefab: the clone's listener calls the clone
+                Object target = d.Target as Object;
+                Object mapped;
+                return target != null && map.TryGetValue(target, out mapped) ? Delegate.CreateDelegate(type, mapped, d.Method) : d;
+            }
             if (type.IsArray) {
                 Array source = (Array)value;
                 Array copy = Array.CreateInstance(type.GetElementType(), source.Length);

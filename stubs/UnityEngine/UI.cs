@@ -9,15 +9,19 @@ namespace UnityEngine.Events {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
+    /// <summary>Listeners added while a prefab is built are its persistent ones, copied into each clone (as the
+    /// editor's wiring is); listeners added at run time stay with their object.</summary>
     [Serializable]
     public class UnityEvent {
+        List<UnityAction> persistent = new List<UnityAction>();
         [NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
 
-        public void AddListener(UnityAction call) { listeners.Add(call); }
+        public void AddListener(UnityAction call) { (Engine.buildingAsset > 0 ? persistent : listeners).Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke() {
+            foreach (UnityAction call in persistent.ToArray()) call();
             foreach (UnityAction call in listeners.ToArray()) call();
         }
     }

@@ -1,0 +1,54 @@
+// Part of the stand-in for the Unity player: the build's scene list (names from Enums.LevelIndex, in build-index
+// order) and the Resources table, each entry built in its plainest working form by the builders of this folder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Player {
+    static class Scenes {
+        static readonly Dictionary<string, Func<Object>> resources = new Dictionary<string, Func<Object>> {
+            { "Saver", BootScenes.SaverPrefab },
+            { SceneLoader.SCENE_LOADER, BootScenes.SceneLoaderPrefab },
+            { "Prefabs/Multiplayer", BootScenes.MultiplayerPrefab },
+        };
+
+        public static void Register() {
+            Engine.scenes.Clear();
+            Array values = Enum.GetValues(typeof(Enums.LevelIndex));
+            for (int i = 0; i < values.Length; i++) {
+                Enums.LevelIndex index = (Enums.LevelIndex)values.GetValue(i);
+                if ((int)index != Engine.scenes.Count) throw new InvalidOperationException("Enums.LevelIndex is not in build-index order at " + index);
+                Engine.scenes.Add(new KeyValuePair<string, Action>(index.ToString(), Builder(index)));
+            }
+            Engine.resourceBuilder = Resource;
+        }
+
+        public static int IndexOf(string name) {
+            for (int i = 0; i < Engine.scenes.Count; i++) {
+                if (string.Equals(Engine.scenes[i].Key, name, StringComparison.OrdinalIgnoreCase)) return i;
+            }
+            return -1;
+        }
+
+        /// <summary>The scene the player starts with; it is not in the build's list.</summary>
+        public static void Splash() { BootScenes.Splash(); }
+
+        static Action Builder(Enums.LevelIndex index) {
+            switch (index) {
+                case Enums.LevelIndex.Loading: return BootScenes.Loading;
+                case Enums.LevelIndex.MainMenu: return MainMenuScene.Build;
+                default: return () => Debug.LogWarning("Scene " + index + " has nothing in this build");
+            }
+        }
+
+        static Object Resource(string path) {
+            Func<Object> build;
+            if (resources.TryGetValue(path, out build)) return build();
+            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+            if (File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+            return null;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.IO;
+using Xunit;
+
+namespace Frederic.Tests {
+    public class BootTests {
+        [Fact]
+        public void SplashHandsOnToTheMainMenuAndTheSaveIsWritten() {
+            using (Run run = new Run()) {
+                Assert.True(run.Until(() => run.Scene == (int)Enums.LevelIndex.MainMenu && run.Find<MainMenuMainPanel>() != null));
+                Assert.True(File.Exists(Path.Combine(run.Data, Platform.SAVEGAME_FILENAME)));
+                Assert.Empty(run.Errors);
+            }
+        }
+    }
+}
