@@ -36,16 +36,31 @@ namespace Player {
         public static void Splash() { BootScenes.Splash(); }
 
         static Action Builder(Enums.LevelIndex index) {
+            int i = (int)index;
             switch (index) {
                 case Enums.LevelIndex.Loading: return BootScenes.Loading;
                 case Enums.LevelIndex.MainMenu: return MainMenuScene.Build;
-                default: return () => Debug.LogWarning("Scene " + index + " has nothing in this build");
+                case Enums.LevelIndex.MultiplayerMenu: return MultiplayerScenes.Menu;
+                case Enums.LevelIndex.Globe: return BetweenLevels.Globe;
+                case Enums.LevelIndex.WiiUDrcLobby: return WiiUMenuScene.Build;
+            }
+            // a chapter's five scenes from 3 + 5 * level, a bonus stage's two from 58 + 2 * (level - 11)
+            Enums.FredericLevel level = (Enums.FredericLevel)Saver.buildIndex2level(i);
+            int part = i < 58 ? (i - 3) % 5 : (i - 58) % 2 * 2;
+            switch (part) {
+                case 0: return () => BetweenLevels.Versus(level);
+                case 1: return () => BetweenLevels.Intro(level);
+                case 2: return () => LevelScene.Game(level);
+                case 3: return () => BetweenLevels.Finisher(level);
+                default: return () => BetweenLevels.Outro(level);
             }
         }
 
         static Object Resource(string path) {
             Func<Object> build;
             if (resources.TryGetValue(path, out build)) return build();
+            Object asset = LevelScene.Resource(path);
+            if (asset != null) return asset;
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
             if (File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
             return null;
