@@ -94,8 +94,10 @@ namespace Player {
                     foreach (string l in Show().Split('\n')) Print(l);
                     break;
                 case "quit":
-                    Application.Quit();
-                    Frames(1);
+                    if (!Application.isQuitting) {
+                        Application.Quit();
+                        Engine.Step();
+                    }
                     break;
                 default:
                     Print("Unknown command: " + line);

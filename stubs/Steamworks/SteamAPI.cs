@@ -5,8 +5,12 @@ using System.IO;
 
 namespace Steamworks {
     public static class SteamAPI {
-        /// <summary>Brings up the local client: the user from STEAM_USER_ID / STEAM_USER_NAME, the app from STEAM_APP_ID, the stats file from the data folder.</summary>
+        /// <summary>Brings up the local client: the user from STEAM_USER_ID / STEAM_USER_NAME, the app from STEAM_APP_ID, the stats file from the data folder.
+        /// There is no Steam client on Android.</summary>
         public static bool Init() {
+            if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android) {
+                return false;
+            }
             if (!LocalClient.Running) {
                 LocalClient.Start();
             }

@@ -571,7 +571,12 @@ namespace UnityEngine {
                 LoadSceneNow(request.index, request.mode);
                 request.operation.Complete();
             }
-            if (Application.isQuitting) SendToAll("OnApplicationQuit", null);
+            if (Application.isQuitting) {
+                SendToAll("OnApplicationQuit", null);
+                foreach (GameObject go in objects.ToArray()) {
+                    if (!go.destroyed && go.transform.parentTransform == null) DestroyNow(go);
+                }
+            }
         }
 
         static void RunStarts() {

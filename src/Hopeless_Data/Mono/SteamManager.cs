@@ -49,6 +49,24 @@ internal class SteamManager : MonoBehaviour
 			return;
 		}
 		SteamManager.s_instance = this;
+		m_bInitialized = SteamAPI.Init();
+		s_EverInialized |= m_bInitialized;
+	}
+
+	private void Update()
+	{
+		if (m_bInitialized)
+		{
+			SteamAPI.RunCallbacks();
+		}
+	}
+
+	private void OnDestroy()
+	{
+		if (SteamManager.s_instance == this && m_bInitialized)
+		{
+			SteamAPI.Shutdown();
+		}
 	}
 
 	public const uint steam_appid = 0U;

@@ -114,6 +114,9 @@ public class Platform : MonoBehaviour
             steamAchievementsStats.RequestUserStats();
             steamAchievementsStats.FindLeaderboards();
         }
+
+        if (initComplete != null)
+            initComplete(SteamManager.Initialized);
     }
 
     private bool IsWindows7or8(out bool isWindows7)
@@ -150,6 +153,7 @@ public class Platform : MonoBehaviour
 
     public void UnlockAchievement(AchievementID achievementID)
     {
+        steamAchievementsStats.UnlockAchievement(achievementID);
     }
 
     /// <summary>
@@ -251,6 +255,7 @@ public class Platform : MonoBehaviour
 
     public void SetStatsInt(StatisticID statID, int value, bool send = true)
     {
+        steamAchievementsStats.SetStatsInt(statID, value, send);
     }
 
     public bool StoreStats()

@@ -35,6 +35,7 @@ public class SteamAchievementsStats
 	private int leaderboardFindIndex;
 
 	private Action<bool> GlobalStatsReceivedDelegate;
+	private Action<bool> CurrentStatsReceivedDelegate;
 
 	protected Action<List<LeaderboardEntry_t>> leaderboardScoresDownloaded;
 
@@ -268,9 +269,11 @@ public class SteamAchievementsStats
 						localStat.m_bLoaded = true;
 					}
 				}
+				CallDelegate (ref CurrentStatsReceivedDelegate, true);
 			}
 			else {
 				if (DebuggerLog.Platform) Debug.Log ("RequestStats - failed, " + pCallback.m_eResult);                
+				CallDelegate (ref CurrentStatsReceivedDelegate, false);
 			}
 		}
 	}
@@ -340,6 +343,8 @@ public class SteamAchievementsStats
 	}
 
 	public void SetStatsInt(StatisticID statID, int value, bool send = true) {
+		m_localStatistics [(int)statID].SetStat (value);
+		m_bStoreStats = true;
 	}
 
 	public void SetStatsFloat(StatisticID statID, float value, bool send = true) {
@@ -367,7 +372,9 @@ public class SteamAchievementsStats
 	// Purpose: Gets the current stats for the user
 	//-----------------------------------------------------------------------------
 	public void RequestCurrentStats(Action<bool> onStatsReceived) {
-		SteamUserStats.RequestCurrentStats();
+		CurrentStatsReceivedDelegate = onStatsReceived;
+		if (!SteamUserStats.RequestCurrentStats())
+			CallDelegate (ref CurrentStatsReceivedDelegate, false);
 	}
 
 	public bool StoreStats() {
