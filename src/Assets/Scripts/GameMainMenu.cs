@@ -1871,7 +1871,7 @@ public class GameMainMenu : BaseCamerasConfig {
 		Saver.Instance.Mode = GameMode.SinglePlayer;
 		Saver.Instance.ContinueDifficulty = Saver.Instance.difficulty;
 		Saver.Instance.ContinueLevel = Enums.FredericLevel.France;
-		Saver.Instance.sceneToLoad = 2;
+		Saver.Instance.sceneToLoad = Saver.level2buildIndex((int)Enums.FredericLevel.France);
 		Saver.Instance.OpponentWonSpecial = false; //reset phase 2
 		FredericSaveGame.DeleteSaveGame ();
 
