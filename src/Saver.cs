@@ -132,7 +132,7 @@ public class Saver : BaseCamerasConfig {
                 }
             }
             _keyboardControls = value;
-            isDirty = !same;
+            isDirty |= !same;
         }
     }
 
@@ -171,8 +171,8 @@ public class Saver : BaseCamerasConfig {
         if (DebuggerLog.GlobalLog) {
             Debug.Log("Saver startup");
         }
-        _vSyncCount = PlayerPrefs.GetInt("Options_VSync", QualitySettings.vSyncCount);
-        _antiAliasing = PlayerPrefs.GetInt("Options_AA", QualitySettings.antiAliasing);
+        QualitySettings.vSyncCount = PlayerPrefs.GetInt("Options_VSync", QualitySettings.vSyncCount);
+        QualitySettings.antiAliasing = PlayerPrefs.GetInt("Options_AA", QualitySettings.antiAliasing);
         sceneToLoad = 1;
         difficulty = Enums.Difficulty.Easy;
         peer = Enums.Peer.None;

@@ -124,6 +124,12 @@ namespace Player {
                 Frames(1);
                 return;
             }
+            GameObject selectable = Active(name).FirstOrDefault(g => g.GetComponent<Selectable>() != null);
+            if (selectable != null && EventSystem.current != null && EventSystem.current.isActiveAndEnabled) {
+                EventSystem.current.SetSelectedGameObject(selectable);
+                Frames(1);
+                return;
+            }
             if (GUI.lastDrawn.Contains("[" + name + "]")) {
                 GUI.Click(name);
                 Frames(1);

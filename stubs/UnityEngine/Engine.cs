@@ -66,6 +66,8 @@ namespace UnityEngine {
             GUI.Reset();
             AudioListener.volume = 1f;
             AudioListener.pause = false;
+            Screen.Reset();
+            QualitySettings.Reset();
         }
 
         // ---------------------------------------------------------------- registry

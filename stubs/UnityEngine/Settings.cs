@@ -27,19 +27,45 @@ namespace UnityEngine {
             new Resolution { width = 1920, height = 1080, refreshRate = 60 }
         };
         static Resolution current = modes[3];
+        // as Unity's standalone player does, the resolution and full screen mode last set are kept in PlayerPrefs
+        // and the player starts with them
+        const string WidthKey = "Screenmanager Resolution Width", HeightKey = "Screenmanager Resolution Height", FullScreenKey = "Screenmanager Is Fullscreen mode";
+        static bool loaded, full;
+
+        static Resolution Current { get { Load(); return current; } }
+
+        static void Load() {
+            if (loaded) return;
+            loaded = true;
+            current = new Resolution { width = PlayerPrefs.GetInt(WidthKey, modes[3].width), height = PlayerPrefs.GetInt(HeightKey, modes[3].height), refreshRate = modes[3].refreshRate };
+            full = PlayerPrefs.GetInt(FullScreenKey, 0) != 0;
+        }
+
+        internal static void Reset() { loaded = false; }
 
         public static Resolution[] resolutions { get { return (Resolution[])modes.Clone(); } }
-        public static Resolution currentResolution { get { return current; } }
-        public static int width { get { return current.width; } }
-        public static int height { get { return current.height; } }
+        public static Resolution currentResolution { get { return Current; } }
+        public static int width { get { return Current.width; } }
+        public static int height { get { return Current.height; } }
         public static float dpi { get { return 96f; } }
-        public static bool fullScreen { get; set; }
         public static int sleepTimeout { get; set; }
+
+        public static bool fullScreen {
+            get { Load(); return full; }
+            set {
+                Load();
+                full = value;
+                PlayerPrefs.SetInt(FullScreenKey, value ? 1 : 0);
+            }
+        }
 
         public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 60); }
 
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) {
             current = new Resolution { width = width, height = height, refreshRate = preferredRefreshRate };
+            loaded = true;
+            PlayerPrefs.SetInt(WidthKey, width);
+            PlayerPrefs.SetInt(HeightKey, height);
             fullScreen = fullscreen;
             Debug.Log("Screen " + width + "x" + height + (fullscreen ? " full screen" : " windowed"));
         }
@@ -48,6 +74,12 @@ namespace UnityEngine {
     public static class QualitySettings {
         public static int vSyncCount = 1;
         public static int antiAliasing = 2;
+
+        internal static void Reset() {
+            vSyncCount = 1;
+            antiAliasing = 2;
+        }
+
         public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
         public static int GetQualityLevel() { return 3; }
     }

@@ -50,7 +50,14 @@ namespace UnityEngine.EventSystems {
         public int clickCount { get; set; }
     }
 
+    public enum MoveDirection { Left, Up, Right, Down, None }
+
+    public class AxisEventData : BaseEventData {
+        public MoveDirection moveDir { get; set; }
+    }
+
     public interface IEventSystemHandler { }
+    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
@@ -87,6 +94,15 @@ namespace UnityEngine.EventSystems {
 
         protected override void Start() {
             if (selected == null && firstSelectedGameObject != null) SetSelectedGameObject(firstSelectedGameObject);
+        }
+
+        /// <summary>The arrow keys move the selected object, as the standalone input module's navigation does.</summary>
+        protected virtual void Update() {
+            if (!sendNavigationEvents || selected == null || current != this) return;
+            MoveDirection dir = Input.GetKeyDown(KeyCode.LeftArrow) ? MoveDirection.Left : Input.GetKeyDown(KeyCode.RightArrow) ? MoveDirection.Right
+                : Input.GetKeyDown(KeyCode.UpArrow) ? MoveDirection.Up : Input.GetKeyDown(KeyCode.DownArrow) ? MoveDirection.Down : MoveDirection.None;
+            if (dir == MoveDirection.None) return;
+            foreach (IMoveHandler h in selected.GetComponents<IMoveHandler>()) h.OnMove(new AxisEventData { moveDir = dir, selectedObject = selected });
         }
 
         public void SetSelectedGameObject(GameObject selected) {
@@ -184,7 +200,7 @@ namespace UnityEngine.UI {
         public static Navigation defaultNavigation { get { return new Navigation { mode = Mode.Automatic }; } }
     }
 
-    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler {
+    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler, IMoveHandler {
         protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
 
         [SerializeField] bool m_Interactable = true;
@@ -246,6 +262,13 @@ namespace UnityEngine.UI {
         public virtual void OnPointerDown(PointerEventData eventData) { pointerDown = IsInteractable(); UpdateState(false); }
         public virtual void OnPointerUp(PointerEventData eventData) { pointerDown = false; UpdateState(false); }
         public virtual void OnSelect(BaseEventData eventData) { hasSelection = true; UpdateState(false); }
+
+        /// <summary>Explicit navigation selects the neighbour set for that direction.</summary>
+        public virtual void OnMove(AxisEventData eventData) {
+            Selectable next = eventData.moveDir == MoveDirection.Left ? m_Navigation.selectOnLeft : eventData.moveDir == MoveDirection.Right ? m_Navigation.selectOnRight
+                : eventData.moveDir == MoveDirection.Up ? m_Navigation.selectOnUp : m_Navigation.selectOnDown;
+            if (next != null && next.isActiveAndEnabled && next.IsInteractable()) next.Select();
+        }
         public virtual void OnDeselect(BaseEventData eventData) { hasSelection = false; UpdateState(false); }
     }
 
@@ -295,6 +318,14 @@ namespace UnityEngine.UI {
         public bool wholeNumbers;
         [SerializeField] float m_Value;
         public SliderEvent onValueChanged = new SliderEvent();
+
+        /// <summary>Left and right step the value by a tenth of its range (one for whole numbers).</summary>
+        public override void OnMove(AxisEventData eventData) {
+            float step = wholeNumbers ? 1f : (maxValue - minValue) * 0.1f;
+            if (eventData.moveDir == MoveDirection.Left) value -= step;
+            else if (eventData.moveDir == MoveDirection.Right) value += step;
+            else base.OnMove(eventData);
+        }
 
         public float normalizedValue {
             get { return Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value); }
