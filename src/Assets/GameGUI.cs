@@ -1774,6 +1774,8 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 	IEnumerator StartOnePlayerScorePresentation(IAnimateKeyFrame keyFrame)
 	{
 		yield return new WaitForKeyFrame(keyFrame);
+		singlePlayerSummary.gameObject.SetActive(true);
+		singlePlayerSummary.transform.localScale = new Vector3(1f, 1f, 1f);
 		singlePlayerSummary.StartPresentation();
 	}
 

@@ -7,7 +7,7 @@ public class BonusNote : Note
 
     private static Vector3 parentOrginLRotation = Vector3.zero;
 
-    private static Vector3 noteOrginLScale = Vector3.zero, noteOrginLPosition = Vector3.zero;
+    private static Vector3 noteOrginLPosition = Vector3.zero;
 
     public BroadcastCollider noteBrodcastCollider;
     public BoxCollider boxCollider;

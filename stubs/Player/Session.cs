@@ -111,8 +111,14 @@ namespace Player {
             return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
         }
 
+        /// <summary>Active and not scaled to nothing (a popup shrunk to scale 0 is there but cannot be seen or hit).</summary>
+        static bool Visible(GameObject g) {
+            Vector3 scale = g.transform.lossyScale;
+            return g.activeInHierarchy && scale.x != 0f && scale.y != 0f;
+        }
+
         static IEnumerable<GameObject> Active(string name) {
-            return Engine.LiveObjects().Where(g => g.name == name && g.activeInHierarchy);
+            return Engine.LiveObjects().Where(g => g.name == name && Visible(g));
         }
 
         /// <summary>A uGUI button (clicked as the EventSystem would, while one takes input) or an IMGUI button.</summary>
@@ -164,7 +170,7 @@ namespace Player {
             StringBuilder sb = new StringBuilder();
             UnityEngine.SceneManagement.Scene scene = SceneManager.GetActiveScene();
             sb.Append("scene ").Append(scene.buildIndex).Append(' ').Append(scene.buildIndex < 0 ? "SplashScene" : scene.name).Append('\n');
-            foreach (Transform root in Engine.LiveObjects().Select(g => g.transform).Where(t => t.parent == null && t.gameObject.activeInHierarchy).ToList()) {
+            foreach (Transform root in Engine.LiveObjects().Select(g => g.transform).Where(t => t.parent == null && Visible(t.gameObject)).ToList()) {
                 Describe(root, 0, sb);
             }
             if (GUI.lastDrawn.Count > 0) sb.Append("gui ").Append(string.Join(" ", GUI.lastDrawn)).Append('\n');
@@ -173,7 +179,7 @@ namespace Player {
 
         static bool Shows(Transform t) {
             GameObject g = t.gameObject;
-            if (!g.activeInHierarchy) return false;
+            if (!Visible(g)) return false;
             Text text = g.GetComponent<Text>();
             SpriteText spriteText = g.GetComponent<SpriteText>();
             return (text != null && text.enabled && text.text.Length > 0) || (spriteText != null && spriteText.Text.Length > 0)

@@ -38,7 +38,7 @@ namespace Frederic.Tests {
                 run.Do("wait 3", "press F1");
                 Assert.Equal(new List<int> { 6 }, Loads(run, () => run.Find<CutsceneController>() != null));
                 Assert.True(run.Until(() => run.Find<CutsceneController>() == null));
-                Assert.True(run.Until(() => GameObject.Find("Next") != null));
+                Assert.True(run.Until(() => GameObject.Find("Next") != null && GameObject.Find("Next").transform.lossyScale.x > 0f));
                 Assert.Equal((int)Enums.LevelIndex.FranceGame, run.Scene);
                 run.Do("click Next");
                 Assert.Equal(new List<int> { 0, 7, 0, 64, 0, 8, 0, 9, 0, 10 }, Loads(run, () => run.Scene == (int)Enums.LevelIndex.JamaicaGame));

@@ -227,6 +227,11 @@ public class ScoreEmitter : MonoBehaviour, ISaveGameSupport {
             GameGUI.Instance.IncreasePerfectNoteCount();
         }
 
+        if (!queueScoreZonePointDict.ContainsKey(scoreZone)) {
+            ResetQueueScoreZone();
+            return;
+        }
+
         queueScoreZone.Add(scoreZone);
         
         if (queueScoreZone.Count == queueScoreZoneLimit)

@@ -165,6 +165,10 @@ public class Piano : MonoBehaviour
                 if (soundEffectsInstance != null)
                     soundEffectsInstance.PlayFakeSound(key);
 
+                // sliding onto a key while a caught slide note moves only moves its arrow (SlideNote.Piano_Input)
+                if (inputPhase == InputPhase.InputFocusOn && SlideNote.Moving)
+                    return;
+
                 if (keys[key].Press())
                 {
                     if (KeyPressedCorrectly != null)
