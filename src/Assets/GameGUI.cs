@@ -900,7 +900,6 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 		multiplayerSummary.ResumeTimeout(20f);
 		
 		MultiplayerManager.Instance.EndOfMatch(win);
-		MultiplayerManager.Instance.CalculateEloChange(win, 1);
 	
 	}
 	
@@ -922,7 +921,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 
     void PostScoreToLeaderBoard()
     {
-        switch (Saver.Instance.LastMultiLevelID)
+        switch (Application.loadedLevel)
         {
             case 5:
                 Platform.Current.ReportGooglePlayScore(Leaderboard.France, scoreToSave);
@@ -1162,7 +1161,8 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 
                 DisableInput();
                 multiplayerScene.OnMusicEnded();
-                ShowTwoPlayersStatistcis();
+                if (endOfMusicReceived)
+                    ShowTwoPlayersStatistcis();
                 break;
         }
     }

@@ -72,6 +72,7 @@ namespace Player {
             Stats();
             GameGUI gui = Gui();
             emitter.gameGUI = gui;
+            MultiplayerScenes.Game(scene, emitter, gui);
 
             FredericSaveGame save = main.gameObject.AddComponent<FredericSaveGame>();
             save.saveGameComponents = new MonoBehaviour[] { emitter };

@@ -118,18 +118,22 @@ namespace UnityEngine.EventSystems {
         }
 
         /// <summary>A pointer click on the object, as the input module sends it: enter, down, up, click, exit.</summary>
+        /// <summary>As the EventSystem does, an exception in a handler is logged and the input goes on.</summary>
+        static void Execute(Action send) {
+            try { send(); }
+            catch (Exception e) { Engine.Report(e); }
+        }
+
         public static bool Click(GameObject target) {
             PointerEventData data = new PointerEventData { clickCount = 1 };
             IPointerClickHandler[] clicks = target.GetComponents<IPointerClickHandler>();
             if (clicks.Length == 0) return false;
-            foreach (IPointerEnterHandler h in target.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
-            foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-            if (current != null) current.SetSelectedGameObject(target);
-            foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-            foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
-            if (target != null) {
-                foreach (IPointerExitHandler h in target.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
-            }
+            Execute(() => { foreach (IPointerEnterHandler h in target.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data); });
+            Execute(() => { foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data); });
+            Execute(() => { if (current != null) current.SetSelectedGameObject(target); });
+            Execute(() => { foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data); });
+            Execute(() => { foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data); });
+            Execute(() => { if (target != null) foreach (IPointerExitHandler h in target.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data); });
             return true;
         }
     }

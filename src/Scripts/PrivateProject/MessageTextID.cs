@@ -21,6 +21,6 @@ public enum MessageTextID
     Err_Timeout,
     Ev_ChickenOut,
 
-    /// <summary>The opponent left the match.</summary>
-    Err_PlayerLeft
+    /// <summary>The opponent left the match: the table's text for it is the chicken-out one.</summary>
+    Err_PlayerLeft = Ev_ChickenOut
 }

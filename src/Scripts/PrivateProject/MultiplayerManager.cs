@@ -606,7 +606,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient, INetworkReceive
 
     public string GetLocalPlayerName()
     {
-      return null;
+      return Social.localUser.userName;
     }
 
     void ClearLobbyMember(int playerId)
@@ -1385,7 +1385,7 @@ protected void SendPing()
             }, 0f);
         }
 
-        if (CharSelScene.currentScreen == CharacterSelectScene.MultiplayerScreen.Lobby)
+        if (CharSelScene != null && CharSelScene.currentScreen == CharacterSelectScene.MultiplayerScreen.Lobby)
         {
             if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 2)
             {
@@ -1463,7 +1463,7 @@ protected void SendPing()
 	
     public void LeaveLobby(bool hideStatusBar)
     {
-        
+        OnLeaveLobby(hideStatusBar);
     }
 
     public void InviteFriend()
@@ -1509,7 +1509,7 @@ protected void SendPing()
     {
         if (playerId == 0)
         {
-            return (int)Player1Figure;
+            return Saver.Instance.LastMultiPlayerID;
         }
         return (int)Player2Figure;
     }

@@ -58,6 +58,7 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
     public GoogleMultiplayerManager gmultiManager;
 
     public MultiplayerAvatarPanel[] avatarPanel;
+    public MultiplayerMessagePanel statusBar;
 
     private void Awake()
     {
@@ -104,6 +105,7 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
     private void Start()
     {
         multiManager = MultiplayerManager.Instance;
+        multiManager.Initialize(this, statusBar);
         for (int i = 0; i < avatarPanel.Length; i++)
         {
             avatarPanel[i].MyAwake();
@@ -282,7 +284,7 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
 
         if (multiManager.ImLobbyOwner)
         {
-            multiManager.UpdateLobbyLevelID(Saver.Instance.LastMultiLevelID);
+            multiManager.UpdateLobbyStageId(Saver.Instance.LastMultiLevelID);
             multiManager.UpdateLobbyDifficulty((int)Saver.Instance.difficulty);
         }
 

@@ -158,6 +158,14 @@ public class MultiplayerMessagePanel : MonoBehaviour
         this.StartCoroutine("DelayButton");                
     }
 
+    private IEnumerator DelayButton()
+    {
+        yield return new WaitForSeconds(0.1333f);
+        this.isButtonVisible = false;
+        this.HideStatusMsg();
+        MultiplayerManager.Instance.OnErrorButtonOk();
+    }
+
     /// <summary>
     /// Show error message and back to main menu/prev screen button.
     /// </summary>
