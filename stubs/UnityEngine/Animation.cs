@@ -9,19 +9,12 @@ using System.Reflection;
 namespace UnityEngine {
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-
     public sealed class AnimationEvent {
         public string functionName = string.Empty;
         public float time;
         public string stringParameter = string.Empty;
         public float floatParameter;
         public int intParameter;
-        public Object objectReferenceParameter;
         public AnimationState animationState { get; internal set; }
     }
 
@@ -29,11 +22,7 @@ namespace UnityEngine {
         [NonSerialized] internal readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
 
         public float length { get; set; }
-        public float frameRate { get; set; }
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; }
-
-        public AnimationClip() { frameRate = 60f; legacy = true; }
 
         public AnimationEvent[] events {
             get { return eventList.ToArray(); }
@@ -43,11 +32,6 @@ namespace UnityEngine {
                 eventList.Sort((a, b) => a.time.CompareTo(b.time));
             }
         }
-
-        public void AddEvent(AnimationEvent evt) {
-            eventList.Add(evt);
-            eventList.Sort((a, b) => a.time.CompareTo(b.time));
-        }
     }
 
     [Serializable]
@@ -55,10 +39,7 @@ namespace UnityEngine {
         public AnimationClip clip;
         public string name;
         public float speed = 1f;
-        public float weight;
-        public int layer;
         public WrapMode wrapMode;
-        public AnimationBlendMode blendMode;
         [NonSerialized] internal Animation owner;
         [NonSerialized] internal float lastEventTime = -1f;
         float m_Time;
@@ -85,11 +66,6 @@ namespace UnityEngine {
         public float normalizedTime {
             get { return length > 0f ? m_Time / length : 0f; }
             set { time = value * length; }
-        }
-
-        public float normalizedSpeed {
-            get { return length > 0f ? speed / length : 0f; }
-            set { speed = value * length; }
         }
 
         WrapMode Wrap { get { return wrapMode != WrapMode.Default ? wrapMode : clip != null && clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner != null ? owner.wrapMode : WrapMode.Once; } }
@@ -144,7 +120,6 @@ namespace UnityEngine {
         public AnimationClip clip;
         public bool playAutomatically = true;
         public WrapMode wrapMode;
-        public bool animatePhysics;
         List<AnimationState> states = new List<AnimationState>();
 
         public AnimationState this[string name] {
@@ -178,8 +153,6 @@ namespace UnityEngine {
             return s == null ? null : s.clip;
         }
 
-        public int GetClipCount() { return states.Count; }
-
         public bool IsPlaying(string name) {
             AnimationState s = this[name];
             return s != null && s.enabled;
@@ -187,11 +160,8 @@ namespace UnityEngine {
 
         public bool Play() { return clip != null && Play(clip.name); }
 
-        public bool Play(PlayMode mode) { return Play(); }
-
-        public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-
-        public bool Play(string animation, PlayMode mode) {
+        /// <summary>Plays the clip abruptly, stopping the others.</summary>
+        public bool Play(string animation) {
             AnimationState target = this[animation];
             if (target == null) {
                 Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
@@ -199,9 +169,8 @@ namespace UnityEngine {
             }
             if (!isActiveAndEnabled) return false;
             foreach (AnimationState s in states) {
-                if (s != target && (mode == PlayMode.StopAll || s.layer == target.layer)) Stop(s);
+                if (s != target) Stop(s);
             }
-            target.weight = 1f;
             target.enabled = true;
             return true;
         }
@@ -210,8 +179,6 @@ namespace UnityEngine {
 
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-
         public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
 
         public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
@@ -219,13 +186,7 @@ namespace UnityEngine {
         public void Blend(string animation, float targetWeight, float fadeLength) {
             AnimationState s = this[animation];
             if (s == null || !isActiveAndEnabled) return;
-            s.weight = targetWeight;
             s.enabled = true;
-        }
-
-        public AnimationState PlayQueued(string animation) {
-            Play(animation);
-            return this[animation];
         }
 
         public void Rewind() {
@@ -286,7 +247,7 @@ namespace UnityEngine {
                     Type t = ps[0].ParameterType;
                     args = new object[] {
                         t == typeof(AnimationEvent) ? e : t == typeof(string) ? e.stringParameter : t == typeof(float) ? e.floatParameter
-                        : t == typeof(int) ? e.intParameter : t.IsEnum ? Enum.ToObject(t, e.intParameter) : (object)e.objectReferenceParameter
+                        : t == typeof(int) ? e.intParameter : t.IsEnum ? Enum.ToObject(t, e.intParameter) : (object)null
                     };
                 }
                 try {

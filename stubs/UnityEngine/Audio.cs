@@ -24,7 +24,6 @@ namespace UnityEngine {
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public float spatialBlend;
         [NonSerialized] float position;
@@ -58,8 +57,6 @@ namespace UnityEngine {
         }
 
         public void Pause() { playing = false; }
-
-        public void UnPause() { if (clip != null) playing = true; }
 
         internal override void OnEngineEnable() {
             if (playOnAwake && clip != null) Play();

@@ -4,17 +4,13 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public sealed class Camera : Behaviour {
         public bool orthographic;
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public float depth;
         public int cullingMask = -1;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor = Color.black;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         [NonSerialized] float fixedAspect = -1f;
@@ -40,8 +36,6 @@ namespace UnityEngine {
         public static int allCameraCount { get { return allCameras.Length; } }
 
         public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
 
         public float aspect {
             get { return fixedAspect > 0f ? fixedAspect : pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f; }
@@ -78,7 +72,6 @@ namespace UnityEngine {
 
     public class Collider : Component {
         public bool enabled = true;
-        public bool isTrigger;
 
         /// <summary>The box in the collider's local space.</summary>
         internal virtual Bounds LocalBox { get { return new Bounds(Vector3.zero, Vector3.one); } }
@@ -158,6 +151,5 @@ namespace UnityEngine {
 
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : string.Empty; }
     }
 }

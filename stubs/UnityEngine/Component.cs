@@ -81,8 +81,6 @@ namespace UnityEngine {
     }
 
     public class MonoBehaviour : Behaviour {
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine) {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!gameObject.activeInHierarchy) {
@@ -118,8 +116,6 @@ namespace UnityEngine {
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
@@ -127,7 +123,5 @@ namespace UnityEngine {
         public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
         public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

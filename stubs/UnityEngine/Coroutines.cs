@@ -7,7 +7,7 @@ using System.Collections.Generic;
 namespace UnityEngine {
     public class YieldInstruction { }
 
-    internal enum WaitKind { Frame, Time, Realtime, EndOfFrame, Coroutine, Custom }
+    internal enum WaitKind { Frame, Time, Realtime, EndOfFrame, Coroutine, Operation }
 
     public sealed class Coroutine : YieldInstruction {
         internal readonly MonoBehaviour owner;
@@ -72,7 +72,6 @@ namespace UnityEngine {
         public bool isDone { get { return done; } }
         public float progress { get { return done ? 1f : 0.9f; } }
         public bool allowSceneActivation { get; set; }
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
         internal AsyncOperation() { allowSceneActivation = true; }

@@ -376,33 +376,20 @@ namespace UnityEngine {
             else if (current is WaitForEndOfFrame) {
                 co.kind = WaitKind.EndOfFrame;
             }
-            else if (current is Coroutine) {
-                Coroutine child = (Coroutine)current;
-                if (child.done) {
-                    Advance(co);
-                    return;
-                }
-                co.kind = WaitKind.Coroutine;
-                co.waitFor = child;
-                child.waiters.Add(co);
-            }
-            else if (current is IEnumerator) {
-                Coroutine child = StartCoroutine(co.owner, (IEnumerator)current, null);
-                if (child.done) {
-                    Advance(co);
-                    return;
-                }
-                co.kind = WaitKind.Coroutine;
-                co.waitFor = child;
-                child.waiters.Add(co);
-            }
-            else if (current is CustomYieldInstruction) {
-                co.kind = WaitKind.Custom;
-                co.waitFor = current;
-            }
             else if (current is AsyncOperation) {
-                co.kind = WaitKind.Custom;
+                co.kind = WaitKind.Operation;
                 co.waitFor = current;
+            }
+            else if (current is Coroutine || current is IEnumerator) {
+                // a nested routine, or a CustomYieldInstruction (an IEnumerator polling keepWaiting), runs as a child
+                Coroutine child = current as Coroutine ?? StartCoroutine(co.owner, (IEnumerator)current, null);
+                if (child.done) {
+                    Advance(co);
+                    return;
+                }
+                co.kind = WaitKind.Coroutine;
+                co.waitFor = child;
+                child.waiters.Add(co);
             }
         }
 
@@ -413,12 +400,7 @@ namespace UnityEngine {
                 case WaitKind.Frame: return !endOfFrame;
                 case WaitKind.Time: return !endOfFrame && time >= co.resumeAt - 1e-9;
                 case WaitKind.Realtime: return !endOfFrame && unscaledTime >= co.resumeAt - 1e-9;
-                case WaitKind.Custom:
-                    if (endOfFrame) return false;
-                    AsyncOperation op = co.waitFor as AsyncOperation;
-                    if (op != null) return op.isDone;
-                    try { return !((CustomYieldInstruction)co.waitFor).keepWaiting; }
-                    catch (Exception e) { Report(e); return true; }
+                case WaitKind.Operation: return !endOfFrame && ((AsyncOperation)co.waitFor).isDone;
                 default: return false;
             }
         }

@@ -7,7 +7,6 @@ namespace UnityEngine {
     public struct Touch {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
         public int tapCount { get; set; }
     }
@@ -28,7 +27,6 @@ namespace UnityEngine {
         public static Vector3 mousePosition { get; private set; }
         public static Vector3 acceleration { get { return Vector3.zero; } }
         public static string inputString { get; private set; }
-        public static bool anyKey { get { return held.Count > 0; } }
         public static bool anyKeyDown { get { return down.Count > 0; } }
         public static int touchCount { get { return frameTouches.Length; } }
         public static Touch[] touches { get { return (Touch[])frameTouches.Clone(); } }

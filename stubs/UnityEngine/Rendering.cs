@@ -51,11 +51,6 @@ namespace UnityEngine {
             set { m_Materials = new[] { value }; instanced = false; }
         }
 
-        public Material[] sharedMaterials {
-            get { return (Material[])m_Materials.Clone(); }
-            set { m_Materials = (Material[])value.Clone(); instanced = false; }
-        }
-
         /// <summary>As in Unity, the first access makes this renderer's own copies of its materials.</summary>
         public Material material {
             get { return materials.Length > 0 ? m_Materials[0] : null; }
@@ -79,24 +74,11 @@ namespace UnityEngine {
 
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
-        public int sortingOrder { get; set; }
     }
 
     public class MeshRenderer : Renderer { }
 
     public sealed class LineRenderer : Renderer {
-        public Vector3[] points = new Vector3[0];
-
-        public int positionCount {
-            get { return points.Length; }
-            set { Array.Resize(ref points, value); }
-        }
-
-        public void SetVertexCount(int count) { positionCount = count; }
-
-        public void SetPosition(int index, Vector3 position) { points[index] = position; }
-
-        public void SetWidth(float start, float end) { }
     }
 
     public sealed class TrailRenderer : Renderer {

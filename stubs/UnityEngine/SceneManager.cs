@@ -14,17 +14,8 @@ namespace UnityEngine.SceneManagement {
 
         public string name { get { return index >= 0 && index < Engine.scenes.Count ? Engine.scenes[index].Key : string.Empty; } }
 
-        public bool isLoaded { get { return Engine.loadedScenes.Contains(index); } }
-
         public bool IsValid() { return index >= 0; }
 
-        public GameObject[] GetRootGameObjects() {
-            List<GameObject> roots = new List<GameObject>();
-            foreach (GameObject go in Engine.LiveObjects()) {
-                if (go.sceneIndex == index && go.transform.parent == null && !go.keepOnLoad) roots.Add(go);
-            }
-            return roots.ToArray();
-        }
     }
 
     public static class SceneManager {

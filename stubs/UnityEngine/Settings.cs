@@ -16,7 +16,6 @@ namespace UnityEngine {
 
     public static class SleepTimeout {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen {
@@ -47,7 +46,6 @@ namespace UnityEngine {
         public static Resolution currentResolution { get { return Current; } }
         public static int width { get { return Current.width; } }
         public static int height { get { return Current.height; } }
-        public static float dpi { get { return 96f; } }
         public static int sleepTimeout { get; set; }
 
         public static bool fullScreen {

@@ -10,12 +10,9 @@ namespace UnityEngine {
 
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get { return Engine.FrameTime; } set { } }
         public static float time { get { return (float)Engine.time; } }
         public static float unscaledTime { get { return (float)Engine.unscaledTime; } }
         public static float realtimeSinceStartup { get { return (float)Engine.unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return (float)(Engine.time - Engine.levelLoadTime); } }
         public static int frameCount { get { return Engine.frameCount; } }
     }
 }

@@ -72,16 +72,6 @@ namespace UnityEngine {
 
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint(p); }
 
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
-        public void Translate(Vector3 translation) { localPosition += translation; }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
-        public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
         public void LookAt(Transform target) { LookAt(target.position); }
 
         public void LookAt(Vector3 worldPosition) {
@@ -137,18 +127,6 @@ namespace UnityEngine {
 
         public Transform GetChild(int index) { return children[index]; }
 
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-
-        public void SetSiblingIndex(int index) {
-            if (parentTransform == null) return;
-            parentTransform.children.Remove(this);
-            parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
-        }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
         public Transform Find(string path) {
             Transform current = this;
             foreach (string part in path.Split('/')) {
@@ -163,13 +141,6 @@ namespace UnityEngine {
         }
 
         public Transform FindChild(string name) { return Find(name); }
-
-        public bool IsChildOf(Transform parent) {
-            for (Transform t = this; t != null; t = t.parentTransform) {
-                if (t == parent) return true;
-            }
-            return false;
-        }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
@@ -209,15 +180,8 @@ namespace UnityEngine {
     public class RectTransform : Transform {
         public enum Axis { Horizontal = 0, Vertical = 1 }
 
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100f, 100f);
-
-        public Vector2 anchoredPosition {
-            get { return new Vector2(localPosition.x, localPosition.y); }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size) {
             Vector2 s = sizeDelta;

@@ -152,7 +152,6 @@ namespace UnityEngine.UI {
 
     public abstract class Graphic : UIBehaviour {
         public Color color = Color.white;
-        public bool raycastTarget = true;
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
@@ -177,19 +176,8 @@ namespace UnityEngine.UI {
         public enum Type { Simple, Sliced, Tiled, Filled }
 
         public UnityEngine.Sprite sprite;
-        public UnityEngine.Sprite overrideSprite;
         public Type type;
         public float fillAmount = 1f;
-        public bool preserveAspect;
-    }
-
-    public class RawImage : MaskableGraphic {
-        public Texture texture;
-    }
-
-    public class Canvas : Behaviour {
-        public Camera worldCamera;
-        public int sortingOrder;
     }
 
     public struct Navigation {
