@@ -36,14 +36,9 @@ public class Animate : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One started keyframe; an entry is removed when its keyframe finishes or is stopped
+	/// Started keyframes; one is removed when it finishes or is stopped
 	/// </summary>
-	private class Entry
-	{
-		public IAnimateKeyFrame keyFrame;
-	}
-
-	private readonly List<Entry> running = new List<Entry>();
+	private readonly List<IAnimateKeyFrame> running = new List<IAnimateKeyFrame>();
 
 	private void Awake()
 	{
@@ -75,7 +70,7 @@ public class Animate : MonoBehaviour
 
 		for (int i = running.Count - 1; i >= 0; i--)
 		{
-			if (running[i].keyFrame == keyFrame)
+			if (running[i] == keyFrame)
 			{
 				running.RemoveAt(i);
 				keyFrame.Stop();
@@ -84,9 +79,7 @@ public class Animate : MonoBehaviour
 
 		if (DebuggerLog.Animate) Debug.Log("Animate: start " + keyFrame.GetType().Name + " " + keyFrame.GetId());
 
-		Entry entry = new Entry();
-		entry.keyFrame = keyFrame;
-		running.Add(entry);
+		running.Add(keyFrame);
 
 		try
 		{
@@ -95,7 +88,7 @@ public class Animate : MonoBehaviour
 		catch (Exception e)
 		{
 			Debug.LogException(e);
-			running.Remove(entry);
+			running.Remove(keyFrame);
 		}
 	}
 
@@ -111,7 +104,7 @@ public class Animate : MonoBehaviour
 
 		for (int i = running.Count - 1; i >= 0; i--)
 		{
-			IAnimateKeyFrame current = running[i].keyFrame;
+			IAnimateKeyFrame current = running[i];
 			if (current == keyFrame || current.IsEqual(keyFrame))
 			{
 				running.RemoveAt(i);
@@ -138,11 +131,11 @@ public class Animate : MonoBehaviour
 		}
 
 		// keyframes may start or stop keyframes while they run
-		Entry[] entries = running.ToArray();
-		for (int i = 0; i < entries.Length; i++)
+		IAnimateKeyFrame[] keyFrames = running.ToArray();
+		for (int i = 0; i < keyFrames.Length; i++)
 		{
-			Entry entry = entries[i];
-			if (!running.Contains(entry))
+			IAnimateKeyFrame keyFrame = keyFrames[i];
+			if (!running.Contains(keyFrame))
 			{
 				continue;
 			}
@@ -150,7 +143,7 @@ public class Animate : MonoBehaviour
 			bool keepRunning;
 			try
 			{
-				keepRunning = entry.keyFrame.Update();
+				keepRunning = keyFrame.Update();
 			}
 			catch (Exception e)
 			{
@@ -160,8 +153,8 @@ public class Animate : MonoBehaviour
 
 			if (!keepRunning)
 			{
-				running.Remove(entry);
-				if (DebuggerLog.Animate) Debug.Log("Animate: finished " + entry.keyFrame.GetType().Name + " " + entry.keyFrame.GetId());
+				running.Remove(keyFrame);
+				if (DebuggerLog.Animate) Debug.Log("Animate: finished " + keyFrame.GetType().Name + " " + keyFrame.GetId());
 			}
 		}
 	}
