@@ -572,7 +572,7 @@ namespace UnityEngine {
                         started.Add(mb);
                         any = true;
                         object result = Invoke(mb, "Start");
-                        if (result is IEnumerator && !mb.destroyed && mb.gameObject.activeInHierarchy) StartCoroutine(mb, (IEnumerator)result, null);
+                        if (result is IEnumerator && !mb.destroyed && mb.gameObject.activeInHierarchy) StartCoroutine(mb, (IEnumerator)result, "Start");
                     }
                 }
             }

@@ -11,5 +11,14 @@ namespace Frederic.Tests {
                 Assert.Empty(run.Errors);
             }
         }
+
+        [Fact]
+        public void EscapeDuringTheLogosSkipsToTheMainMenu() {
+            using (Run run = new Run()) {
+                run.Do("wait 1.5", "press Escape");
+                Assert.True(run.Until(() => run.Scene == (int)Enums.LevelIndex.MainMenu, 2f));
+                Assert.False(run.Logged("Previous fade wasnt cleared"));
+            }
+        }
     }
 }
