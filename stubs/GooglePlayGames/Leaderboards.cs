@@ -26,15 +26,13 @@ namespace GooglePlayGames.BasicApi {
 namespace GooglePlayGames {
     /// <summary>One player's score on a board; rank starts at 1, 0 means not ranked.</summary>
     public sealed class PlayGamesScore {
-        internal PlayGamesScore(string leaderboardID, string userID, long value, int rank) {
+        internal PlayGamesScore(string leaderboardID, long value, int rank) {
             this.leaderboardID = leaderboardID;
-            this.userID = userID;
             this.value = value;
             this.rank = rank;
         }
 
         public string leaderboardID { get; private set; }
-        public string userID { get; private set; }
         public long value { get; private set; }
         public int rank { get; private set; }
         public string formattedValue { get { return value.ToString(CultureInfo.InvariantCulture); } }

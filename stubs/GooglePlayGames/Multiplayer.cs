@@ -20,13 +20,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer {
 
     /// <summary>An invitation to a room. This stand-in has no invitation service, so none is ever made.</summary>
     public sealed class Invitation {
-        internal Invitation(string invitationId, Participant inviter) {
-            InvitationId = invitationId;
-            Inviter = inviter;
-        }
-
-        public string InvitationId { get; private set; }
-        public Participant Inviter { get; private set; }
+        Invitation() { }
     }
 
     public interface RealTimeMultiplayerListener {

@@ -2,29 +2,20 @@
 using GooglePlayGames.BasicApi.Multiplayer;
 
 namespace GooglePlayGames.BasicApi {
-    /// <summary>Called when an invitation to a room arrives; this stand-in has no invitation service, so it is kept
-    /// but never called.</summary>
+    /// <summary>Called when an invitation to a room arrives; this stand-in has no invitation service, so it is never
+    /// called.</summary>
     public delegate void InvitationReceivedDelegate(Invitation invitation, bool shouldAutoAccept);
 
     public sealed class PlayGamesClientConfiguration {
         public static readonly PlayGamesClientConfiguration DefaultConfiguration = new Builder().Build();
 
-        PlayGamesClientConfiguration(Builder builder) {
-            InvitationDelegate = builder.invitationDelegate;
-        }
-
-        public InvitationReceivedDelegate InvitationDelegate { get; private set; }
-
         public class Builder {
-            internal InvitationReceivedDelegate invitationDelegate;
-
             public Builder WithInvitationDelegate(InvitationReceivedDelegate invitationDelegate) {
-                this.invitationDelegate = invitationDelegate;
                 return this;
             }
 
             public PlayGamesClientConfiguration Build() {
-                return new PlayGamesClientConfiguration(this);
+                return new PlayGamesClientConfiguration();
             }
         }
     }

@@ -157,7 +157,7 @@ namespace GooglePlayGames {
                 if (collection == LeaderboardCollection.Social) ranked = ranked.FindAll(e => e.PlayerId == user.id);
                 int own = ranked.FindIndex(e => e.PlayerId == user.id);
                 data.Valid = true;
-                data.PlayerScore = own >= 0 ? Score(leaderboardId, ranked[own]) : new PlayGamesScore(leaderboardId, user.id, 0, 0);
+                data.PlayerScore = own >= 0 ? Score(leaderboardId, ranked[own]) : new PlayGamesScore(leaderboardId, 0, 0);
                 int first = 0;
                 int count = Math.Max(0, Math.Min(rowCount, ranked.Count));
                 if (start == LeaderboardStart.PlayerCentered && own >= 0) {
@@ -173,7 +173,7 @@ namespace GooglePlayGames {
         }
 
         static PlayGamesScore Score(string board, ScoreStore.Entry e) {
-            return new PlayGamesScore(board, e.PlayerId, e.Score, e.Rank);
+            return new PlayGamesScore(board, e.Score, e.Rank);
         }
     }
 

@@ -8,7 +8,6 @@ namespace UnityEngine {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input {
@@ -52,7 +51,7 @@ namespace UnityEngine {
         public static void QueueMouse(Vector2 position) { mousePosition = position; }
 
         public static void QueueTouch(Vector2 position, TouchPhase phase) {
-            queuedTouches.Add(new Touch { fingerId = 0, position = position, phase = phase, tapCount = 1 });
+            queuedTouches.Add(new Touch { fingerId = 0, position = position, phase = phase });
         }
 
         internal static void Reset() {

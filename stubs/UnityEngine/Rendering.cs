@@ -100,7 +100,6 @@ namespace UnityEngine {
         public int[] triangles = new int[0];
         public Vector2[] uv = new Vector2[0];
         public Vector2[] uv2 = new Vector2[0];
-        public Color[] colors = new Color[0];
         public Bounds bounds;
 
         public void RecalculateBounds() {

@@ -18,7 +18,6 @@ namespace UnityEngine.Events {
 
         public void AddListener(UnityAction call) { (Engine.buildingAsset > 0 ? persistent : listeners).Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke() {
             foreach (UnityAction call in persistent.ToArray()) call();
@@ -32,7 +31,6 @@ namespace UnityEngine.Events {
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke(T0 arg0) {
             foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0);

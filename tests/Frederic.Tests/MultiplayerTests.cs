@@ -215,6 +215,19 @@ namespace Frederic.Tests {
         }
 
         [Fact]
+        public void QuittingMidMatchLeavesTheRoomAndReturnsToTheMultiplayerMenu() {
+            int port;
+            using (Run run = SignedIn(out port))
+            using (LoopbackRoom bob = Match(run, port)) {
+                run.Do("wait 2", "press Escape", "wait 0.5", "click ChickenOut");
+                Assert.True(run.Until(() => run.Scene == (int)Enums.LevelIndex.MultiplayerMenu, 10f));
+                Assert.True(bob.WaitForState(RoomState.PeerLeft, 5000));
+                // outside the lobby neither ChickenedOut nor the room's listener finds a lobby screen; Unity logs it
+                Assert.All(run.Errors, e => Assert.Matches("MultiplayerManager.ChickenedOut|GoogleGameListener.OnLeftRoom", e.StackTrace));
+            }
+        }
+
+        [Fact]
         public void MessagesSurviveTheirByteFormAndAreNeverReadAsLettersOrProfiles() {
             byte[] end = new EndGameMessage(1, 0.625f, 48210, 3, 87, 12, 140).ToBytes();
             byte[] update = new PlayerUpdateMessage(PlayerUpdateCommand.WonAttack).ToBytes();

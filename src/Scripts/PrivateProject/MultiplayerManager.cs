@@ -1385,7 +1385,7 @@ protected void SendPing()
             }, 0f);
         }
 
-        if (CharSelScene != null && CharSelScene.currentScreen == CharacterSelectScene.MultiplayerScreen.Lobby)
+        if (CharSelScene.currentScreen == CharacterSelectScene.MultiplayerScreen.Lobby)
         {
             if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 2)
             {
