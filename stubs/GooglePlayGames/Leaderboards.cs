@@ -10,29 +10,20 @@ namespace GooglePlayGames.BasicApi {
 
     /// <summary>The answer to PlayGamesPlatform.LoadScores.</summary>
     public sealed class LeaderboardScoreData {
-        internal LeaderboardScoreData(string id) {
-            Id = id;
-            Scores = new PlayGamesScore[0];
-        }
-
-        public string Id { get; private set; }
         public bool Valid { get; internal set; }
         /// <summary>The local player's score; rank 0 when the player has none on this board.</summary>
         public PlayGamesScore PlayerScore { get; internal set; }
-        public PlayGamesScore[] Scores { get; internal set; }
     }
 }
 
 namespace GooglePlayGames {
     /// <summary>One player's score on a board; rank starts at 1, 0 means not ranked.</summary>
     public sealed class PlayGamesScore {
-        internal PlayGamesScore(string leaderboardID, long value, int rank) {
-            this.leaderboardID = leaderboardID;
+        internal PlayGamesScore(long value, int rank) {
             this.value = value;
             this.rank = rank;
         }
 
-        public string leaderboardID { get; private set; }
         public long value { get; private set; }
         public int rank { get; private set; }
         public string formattedValue { get { return value.ToString(CultureInfo.InvariantCulture); } }

@@ -145,35 +145,21 @@ namespace GooglePlayGames {
             }
         }
 
-        /// <summary>Scores of a board from the data folder, best first (equal scores share a rank). The Social
-        /// collection holds only the local player (nobody has friends here); scores carry no date, so every time
-        /// span answers with the all-time scores. A signed-in player without a score gets an unranked PlayerScore
-        /// (rank 0, value 0); not signed in, the answer is not Valid and has no PlayerScore.</summary>
+        /// <summary>The local player's score on a board from the data folder, ranked best first (equal scores share
+        /// a rank); scores carry no date, so every time span answers with the all-time scores. A signed-in player
+        /// without a score gets an unranked PlayerScore (rank 0, value 0); not signed in, the answer is not Valid
+        /// and has no PlayerScore.</summary>
         public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection,
                 LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback) {
-            LeaderboardScoreData data = new LeaderboardScoreData(leaderboardId);
+            LeaderboardScoreData data = new LeaderboardScoreData();
             if (user.authenticated) {
-                List<ScoreStore.Entry> ranked = ScoreStore.Ranked(leaderboardId);
-                if (collection == LeaderboardCollection.Social) ranked = ranked.FindAll(e => e.PlayerId == user.id);
-                int own = ranked.FindIndex(e => e.PlayerId == user.id);
+                ScoreStore.Entry own = ScoreStore.Ranked(leaderboardId).Find(e => e.PlayerId == user.id);
                 data.Valid = true;
-                data.PlayerScore = own >= 0 ? Score(leaderboardId, ranked[own]) : new PlayGamesScore(leaderboardId, 0, 0);
-                int first = 0;
-                int count = Math.Max(0, Math.Min(rowCount, ranked.Count));
-                if (start == LeaderboardStart.PlayerCentered && own >= 0) {
-                    first = Math.Max(0, Math.Min(own - count / 2, ranked.Count - count));
-                }
-                List<PlayGamesScore> rows = new List<PlayGamesScore>();
-                for (int i = first; i < first + count; i++) rows.Add(Score(leaderboardId, ranked[i]));
-                data.Scores = rows.ToArray();
+                data.PlayerScore = own != null ? new PlayGamesScore(own.Score, own.Rank) : new PlayGamesScore(0, 0);
             }
             PlayGamesPump.Post(() => {
                 if (callback != null) callback(data);
             });
-        }
-
-        static PlayGamesScore Score(string board, ScoreStore.Entry e) {
-            return new PlayGamesScore(board, e.Score, e.Rank);
         }
     }
 
