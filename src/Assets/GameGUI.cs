@@ -565,7 +565,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 
             case Enums.Difficulty.Chopin:                
                 advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[3] * 2f;
-                advantageDownPercent = advantagePercent / NoteEmitter.Instance.noteAmount[2] * 2f;
+                advantageDownPercent = advantagePercent / NoteEmitter.Instance.noteAmount[3] * 2f;
                 break;
         }
 
@@ -885,7 +885,6 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 			Animate.Instance.StartKeyFrame(winKeyFrame);
 			
 			win = false;
-			Saver.Instance.PlaySFX(Enums.SFX.Lost);
         }
 		
 		yield return new WaitForSeconds(3f);
@@ -1415,7 +1414,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 		
 		actionChoosen = true;		
 		
-        if (gameState == GameState.End && advantagePercent >= 0.5f)
+        if (gameState == GameState.End && advantagePercent > 0.5f)
         {       
             if (Application.loadedLevel < 57)
             {	
@@ -1561,7 +1560,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
         WriteStats(Saver.Instance.difficulty, totalScore, scoreToSave, starCountToSave, GameStats.Instance.GetBonusCount(), GameStats.Instance.GetNotesLeft());
 
 
-        if (advantagePercent >= 0.5f)
+        if (advantagePercent > 0.5f)
         {
 			winKeyFrame =
 			new SequenceKeyFrame(0,
@@ -1987,7 +1986,10 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 		if (specialEventGenerated)
 		{
 			if (Saver.Instance.enableBot || Input.GetKeyDown(KeyCode.Space) || Input.acceleration.x > 1f || Input.acceleration.y > 1f || Input.acceleration.z > 1f)
+			{
+				Animate.Instance.StopKeyFrame(specialEventSeqKeyFrame);
 	            HideEvent(5, true);
+			}
 		}
 		multiplierOrangeBar.ProgressBar(Sprite.ProgressDirection.Top, Mathf.Lerp(multiplierOrangeBar.progressBar[2], multiplierProgressDict[multiplierValue], Time.deltaTime * multiplierLerpSpeed));
         advantageGreenBar.ProgressBar(Sprite.ProgressDirection.Right, Mathf.Lerp(advantageGreenBar.progressBar[1], advantagePercent, Time.deltaTime * advantageLerpSpeed));

@@ -59,7 +59,7 @@ public class BaseFigure : MonoBehaviour {
 	/// </summary>
 	public virtual void Damage() {
 		
-		if(currentDamage <= maxDamageLevel) {
+		if(currentDamage < maxDamageLevel) {
 			++currentDamage;
 			SetDamageLevel(currentDamage);
 		}

@@ -134,11 +134,11 @@ public class BobFigure : BaseFigure {
 	private void LateUpdate() {
 
 		if(isPlayingDisapproval && 
-			!headRendererAnimation[headRendererAnimationName[2]].enabled) {
+			!headRendererAnimation[headRendererAnimationName[currentHeadDisapproval]].enabled) {
 			headRendererAnimation.Play(headRendererAnimationName[currentHead]);
 		}
 		
-		isPlayingDisapproval = headRendererAnimation[headRendererAnimationName[2]].enabled;
+		isPlayingDisapproval = headRendererAnimation[headRendererAnimationName[currentHeadDisapproval]].enabled;
 		
 		if(!headAnimation.isPlaying) {
 			headAnimation.Play(headAnimationName[0]);

@@ -375,7 +375,7 @@ namespace Player {
             return all;
         }
 
-        /// <summary>A figure's script, its damage levels and, for each of its Animation fields, the clips that its
+        /// <summary>A figure's script, its highest damage level (SetDamageLevel's last case) and, for each of its Animation fields, the clips that its
         /// code plays.</summary>
         static object[] FigureParts(Enums.Figure figure) {
             switch (figure) {
@@ -389,34 +389,34 @@ namespace Player {
                         "coatTopAnimation", new[] { "Idle", "MoveWeak", "MoveAverage", "MoveStrong" },
                         "coatBottomAnimation", new[] { "Idle", "MoveWeak", "MoveAverage", "MoveStrong" } };
                 case Enums.Figure.Jarry:
-                    return new object[] { typeof(JarryFigure), 2,
+                    return new object[] { typeof(JarryFigure), 3,
                         "leftHandAnimation", Arm, "rightHandAnimation", Arm,
                         "leftPianoAnimation", new[] { "Move", "Damage" }, "rightPianoAnimation", new[] { "Move", "Damage" },
                         "headAnimation", new[] { "Idle", "Approval" }, "frontAnimation", new[] { "Disapproval" },
                         "lightSignalGlow", new[] { "Glow" }, "blueScreenAnimation", new[] { "Damage" } };
                 case Enums.Figure.Bob:
-                    return new object[] { typeof(BobFigure), 1,
+                    return new object[] { typeof(BobFigure), 2,
                         "leftArmAnimation", Arm, "rightArmAnimation", new[] { "Idle1", "Idle2" },
                         "headAnimation", new[] { "Idle1", "MoveLeft", "MoveRight" },
                         "pianoAnimation", new[] { "Idle", "MoveHigh", "MoveAverage", "MoveLow", "Disapproval", "Damage" },
                         "headRendererAnimation", new[] { "Normal", "Damage", "Idle2", "DisapprovalDamage" } };
                 case Enums.Figure.Cowboy:
-                    return new object[] { typeof(CowboyFigure), 0,
+                    return new object[] { typeof(CowboyFigure), 1,
                         "leftArmAnimation", Arm, "rightArmAnimation", Arm, "footAnimation", new[] { "MoveLow", "MoveHigh" },
                         "headAnimation", new[] { "Idle", "MoveLeft", "MoveRight", "Damage" },
                         "bodyAnimation", new[] { "Disapproval" }, "headRendererAnimation", new[] { "Normal", "Damage" } };
                 case Enums.Figure.NeN:
-                    return new object[] { typeof(NeNFigure), 0,
+                    return new object[] { typeof(NeNFigure), 1,
                         "leftArmAnimation", With(Arm, "Dissaproval"), "headAnimation", new[] { "Idle", "MoveRight", "MoveLeft" },
                         "speakerAnimation", new[] { "Idle", "MoveHigh", "MoveAverage", "MoveLow" },
                         "headRendererAnimation", new[] { "Normal", "Damage", "Dissaproval" } };
                 case Enums.Figure.MasterMindX1:
-                    return new object[] { typeof(MasterMindX1Figure), 1,
+                    return new object[] { typeof(MasterMindX1Figure), 2,
                         "leftArmAnimation", new[] { "Idle", "Dissaproval" }, "rightArmAnimation", Arm,
                         "headAnimation", new[] { "Idle", "MoveRight", "MoveLeft" }, "shoeAnimation", new[] { "Idle", "MoveHigh", "MoveLow" },
                         "ipadAnimation", new[] { "Idle", "Damage" }, "headRendererAnimation", new[] { "Normal", "Damage", "Dissaproval" } };
                 case Enums.Figure.Vasily:
-                    return new object[] { typeof(VasilyFigure), 0,
+                    return new object[] { typeof(VasilyFigure), 1,
                         "rightArmAnimation", With(Arm, "Disapproval"), "leftArmAnimation", Arm,
                         "headAnimation", new[] { "Idle", "MoveRight", "MoveLeft" }, "shoeAnimation", new[] { "Idle", "MoveHigh", "MoveLow" },
                         "frontAnimation", new[] { "Disapproval" }, "headRendererAnimation", new[] { "Normal", "Damage", "Disapproval" } };

@@ -49,6 +49,21 @@ namespace Frederic.Tests {
         }
 
         [Fact]
+        public void AFinisherStoppedWhileItsSceneLoadsIsPutAwayWhenTheSceneArrives() {
+            using (Run run = new Run("France")) {
+                Assert.True(run.Until(() => run.Scene == (int)Enums.LevelIndex.FranceGame));
+                run.Do("wait 1");
+                FinisherMovieKeyFrame finisher = new FinisherMovieKeyFrame(3, (int)Enums.LevelIndex.FranceFinisher);
+                Animate.Instance.StartKeyFrame(finisher);
+                Animate.Instance.StopKeyFrame(finisher);
+                int frames = 0;
+                Assert.Equal(new List<int> { 6 }, Loads(run, () => ++frames > 120));
+                Assert.Null(run.Find<CutsceneController>());
+                Assert.Empty(run.Errors);
+            }
+        }
+
+        [Fact]
         public void VersusIntroBouncesInThenTheIntroMovieAndTheLevelFollow() {
             using (Run run = new Run("France")) {
                 VersusAnimation versus = run.Find<VersusAnimation>();

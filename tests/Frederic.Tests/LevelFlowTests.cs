@@ -168,5 +168,21 @@ namespace Frederic.Tests {
                 Assert.Empty(run.Errors);
             }
         }
+
+        [Fact]
+        public void ADamagedBobPlaysHisDamagedDisapprovalToItsEnd() {
+            using (Run run = new Run(((int)Enums.LevelIndex.JamaicaGame).ToString())) {
+                CommandData[] notes = Play.Notes();
+                // F3 wins a special: Bob is damaged; ten Perfect catches then bring a golden note
+                Play.At(run, 3f, "press F3");
+                BobFigure bob = run.Find<BobFigure>();
+                for (int i = 0; i < 10; i++) Play.Catch(run, notes[i]);
+                run.Do("wait 0.2");
+                Assert.True(bob.headRendererAnimation.IsPlaying("DisapprovalDamage"));
+                run.Do("wait 0.4");
+                Assert.True(bob.headRendererAnimation.IsPlaying("Damage"));
+                Assert.Empty(run.Errors);
+            }
+        }
     }
 }

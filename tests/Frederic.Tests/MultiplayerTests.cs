@@ -177,6 +177,22 @@ namespace Frederic.Tests {
         }
 
         [Fact]
+        public void ASpecialWonWithSpaceIsSentOnceAsTheOpponentsLostAttack() {
+            int port;
+            using (Run run = SignedIn(out port))
+            using (LoopbackRoom bob = Match(run, port)) {
+                GameGUI gui = run.Find<GameGUI>();
+                for (int i = 0; i < 30; i++) bob.Send(true, new[] { (byte)'P', (byte)PlayerUpdateCommand.IncreaseAdvantage });
+                Assert.True(run.Until(() => gui.specialsEvents[0].localScale.x == 1f, 30f));
+                run.Do("press Space", "wait 4");
+                // the sign's own timer, cut short by Space, sends no won attack after it
+                byte[] attack = Assert.Single(Received(bob), p => p[0] == 'P' && (p[1] == (byte)PlayerUpdateCommand.LostAttack || p[1] == (byte)PlayerUpdateCommand.WonAttack));
+                Assert.Equal((byte)PlayerUpdateCommand.LostAttack, attack[1]);
+                Assert.Empty(run.Errors);
+            }
+        }
+
+        [Fact]
         public void TheOpponentLeavingTheLobbyEndsTheRoomAndShowsTheMenuAgain() {
             int port;
             using (Run run = SignedIn(out port)) {

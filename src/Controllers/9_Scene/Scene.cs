@@ -101,11 +101,11 @@ public class Scene : MonoBehaviour {
 	void LoadCharacters()
     {
 		// load player 1 brinz
-		Enums.Figure figure = Saver.Instance.Mode==GameMode.Multiplayer? Saver.Instance.Player1Figure : defaultPlayerCharacter;
+		Enums.Figure figure = defaultPlayerCharacter = Saver.Instance.Mode==GameMode.Multiplayer? Saver.Instance.Player1Figure : defaultPlayerCharacter;
 		figure1 = new BaseFigure[1] { LoadFigure(figure, true) };
 
 		// load player 2/CPU brinz
-		figure = Saver.Instance.Mode==GameMode.Multiplayer? Saver.Instance.Player2Figure : defaultVsCharacter;
+		figure = defaultVsCharacter = Saver.Instance.Mode==GameMode.Multiplayer? Saver.Instance.Player2Figure : defaultVsCharacter;
 		figure2 = new BaseFigure[1] { LoadFigure(figure, false) };
 	}
 
@@ -240,9 +240,9 @@ public class Scene : MonoBehaviour {
 		sceneCameraPosition = point.position;
 		sceneCameraPosition.z = sceneCameraTransfigure.position.z;
 		sceneCameraTransfigure.position = sceneCameraPosition;
+		sceneCamera.orthographicSize = point.cameraSize;
 		ClampSceneCameraValues();
 		ClampScenePlansValues();
-		sceneCamera.orthographicSize = point.cameraSize;
 	}
 	
 	public void MovePointUp(Point point)

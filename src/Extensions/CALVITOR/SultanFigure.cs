@@ -44,7 +44,7 @@ public class SultanFigure : BaseFigure
     {
         base.OnBonusNoteEmitted();
 
-        this.bodyAnimation.Play( this.bodyAnimationName[ this.bodyAnimationName.Length - 1 ] );
+        this.bodyAnimation.Play( this.bodyAnimationName[1] );
     }
 
     void LateUpdate()

@@ -65,7 +65,7 @@ public class TheGooseberriesFigure : BaseFigure
 
 	private void PlayRightArmRandomAnimation()
 	{
-	    this.randomArmAnimation = Random.Range( 1, this.rightArmAnimationName.Length - 1);
+	    this.randomArmAnimation = Random.Range( 1, this.rightArmAnimationName.Length);
         this.rightArmAnimation.CrossFade(
             this.rightArmAnimationName[this.randomArmAnimation],
             0.1f

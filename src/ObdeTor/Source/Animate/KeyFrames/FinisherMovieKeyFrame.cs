@@ -37,8 +37,13 @@ public class FinisherMovieKeyFrame : IAnimateKeyFrame
 	public void Start()
 	{
 		finished = false;
-		loading = true;
 		cutscene = null;
+		// restarted while the cutscene still loads: that load brings it
+		if (loading)
+		{
+			return;
+		}
+		loading = true;
 
 		if (DebuggerLog.Cutscene) Debug.Log("FinisherMovieKeyFrame: loading cutscene " + level);
 		SceneLoader.Instance.LoadLevelAsync(level, true, OnLevelLoaded);
@@ -46,10 +51,6 @@ public class FinisherMovieKeyFrame : IAnimateKeyFrame
 
 	void OnLevelLoaded()
 	{
-		if (!loading)
-		{
-			return;
-		}
 		loading = false;
 
 		cutscene = Object.FindObjectOfType(typeof(BaseCutsceneController)) as BaseCutsceneController;
@@ -73,6 +74,12 @@ public class FinisherMovieKeyFrame : IAnimateKeyFrame
 		}
 
 		cutscene.onCutsceneFinished += OnCutsceneFinished;
+
+		// stopped while it loaded: it leaves the screen to the level at once
+		if (finished)
+		{
+			ReleaseCutscene();
+		}
 	}
 
 	void OnCutsceneFinished()
@@ -98,11 +105,10 @@ public class FinisherMovieKeyFrame : IAnimateKeyFrame
 	}
 
 	/// <summary>
-	/// Stops the cutscene (or forgets the one still loading)
+	/// Stops the cutscene (the one still loading is disabled when it has loaded)
 	/// </summary>
 	public void Stop()
 	{
-		loading = false;
 		finished = true;
 		ReleaseCutscene();
 	}
