@@ -26,6 +26,7 @@ namespace GooglePlayGames {
 
         public long value { get; private set; }
         public int rank { get; private set; }
-        public string formattedValue { get { return value.ToString(CultureInfo.InvariantCulture); } }
+        /// <summary>The value as the board shows it, in groups of three digits.</summary>
+        public string formattedValue { get { return value.ToString("N0", CultureInfo.InvariantCulture); } }
     }
 }

@@ -73,9 +73,9 @@ namespace GooglePlayGames {
             user.SignOut();
         }
 
-        /// <summary>The avatar's address: the players here have no avatar, so it is empty once signed in.</summary>
+        /// <summary>The avatar's address: the players here have no avatar, so there is none.</summary>
         public string GetUserImageUrl() {
-            return user.authenticated ? string.Empty : null;
+            return null;
         }
 
         static string PlayerName() {

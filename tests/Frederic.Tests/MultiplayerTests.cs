@@ -120,15 +120,45 @@ namespace Frederic.Tests {
             }
         }
 
+        [Fact]
+        public void TheLobbySendsTheSkillOfTheLeaderboardAndAnInvitationTakesTheClientsPart() {
+            int port;
+            using (Run run = SignedIn(out port)) {
+                MultiplayerMenu(run);
+                // a skill of four digits, which the board shows grouped
+                Saver.Instance.UpdatePlayerSkill(1240);
+                using (LoopbackRoom bob = Lobby(run, port)) {
+                    run.Do("wait 8");
+                    string[] profile = GoogleMultiplayerPlayerSelector.Desserialize(Received(bob).FindLast(p => p[0] == 5));
+                    Assert.Equal(new[] { "Alice", "1", "1240", "" }, profile);
+                    Assert.Equal(1240, MultiplayerManager.Instance.myLastSkill);
+                    Assert.Empty(run.Errors);
+                }
+                Assert.True(Soon(run, () => run.Find<CharacterSelectScene>().currentScreen == CharacterSelectScene.MultiplayerScreen.Menu));
+
+                // the last match left this game as its owner; Bob opens the room this time and Alice accepts it
+                Saver.Instance.peer = Enums.Peer.Server;
+                using (LoopbackRoom bob = new LoopbackRoom("Bob", LoopbackRoom.DefaultHost, port)) {
+                    bob.Start(RoomJoinMode.Host);
+                    Assert.True(bob.WaitForState(RoomState.Waiting, 5000));
+                    run.Do("click Invitations");
+                    Assert.True(bob.WaitForState(RoomState.Connected, 5000));
+                    Assert.True(Soon(run, () => MultiplayerManager.Instance.ClientState == ClientState.WaitingForOpponent));
+                    Assert.False(MultiplayerManager.Instance.ImLobbyOwner);
+                    Assert.Equal(Enums.Peer.Client, Saver.Instance.peer);
+                }
+            }
+        }
+
         /// <summary>Alice and Bob (the owner) ready in the lobby, then in the level as the owner's game starts it.</summary>
-        static LoopbackRoom Match(Run run, int port) {
+        static LoopbackRoom Match(Run run, int port, Enums.FredericLevel stage = Enums.FredericLevel.France) {
             LoopbackRoom bob = Lobby(run, port);
-            bob.Send(true, new[] { (byte)'S', (byte)Enums.FredericLevel.France });
+            bob.Send(true, new[] { (byte)'S', (byte)stage });
             bob.Send(true, new[] { (byte)'I', (byte)Enums.Figure.Jarry });
             bob.Send(true, Profile("Bob", "0", "0"));
             bob.Send(true, new[] { (byte)'N' });
             run.Do("wait 4", "click PlayerReady");
-            Assert.True(run.Until(() => run.Scene == Saver.level2buildIndex_multi((int)Enums.FredericLevel.France)));
+            Assert.True(run.Until(() => run.Scene == Saver.level2buildIndex_multi((int)stage)));
             Received(bob);
             bob.Send(true, new[] { (byte)'R' });
             Assert.True(Soon(run, () => NoteEmitter.Instance.musicAudioSource.isPlaying));
@@ -189,6 +219,21 @@ namespace Frederic.Tests {
                 byte[] attack = Assert.Single(Received(bob), p => p[0] == 'P' && (p[1] == (byte)PlayerUpdateCommand.LostAttack || p[1] == (byte)PlayerUpdateCommand.WonAttack));
                 Assert.Equal((byte)PlayerUpdateCommand.LostAttack, attack[1]);
                 Assert.Empty(run.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheSecondWarsawStageReportsItsScoreToItsOwnBoard() {
+            int port;
+            using (Run run = SignedIn(out port))
+            using (LoopbackRoom bob = Match(run, port, Enums.FredericLevel.Warsaw2)) {
+                run.Do("wait 1", "press F1");
+                bob.Send(true, new[] { (byte)'P', (byte)PlayerUpdateCommand.EndOfMusic });
+                bob.Send(true, new EndGameMessage(1, 0.25f, 1000, 1, 50, 0, 10).ToBytes());
+                Assert.True(Soon(run, () => run.Logged("Reporting score to leaderboard: True")));
+                Social.ShowLeaderboardUI();
+                Assert.True(run.Logged("Leaderboard " + Leaderboard.Warsaw2 + ":"));
+                Assert.False(run.Logged("Leaderboard " + Leaderboard.Warsaw + ":"));
             }
         }
 

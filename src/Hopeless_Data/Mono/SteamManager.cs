@@ -63,7 +63,12 @@ internal class SteamManager : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		if (SteamManager.s_instance == this && m_bInitialized)
+		if (SteamManager.s_instance != this)
+		{
+			return;
+		}
+		SteamManager.s_instance = null;
+		if (m_bInitialized)
 		{
 			SteamAPI.Shutdown();
 		}

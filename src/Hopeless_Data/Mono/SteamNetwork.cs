@@ -270,6 +270,7 @@ public class SteamNetwork
 
 	public Texture2D GetUserAvatar(CSteamID steamID)
 	{
+		Texture2D texture2D = null;
 		try
 		{
 			int num = 64;
@@ -279,7 +280,7 @@ public class SteamNetwork
 				return null;
 			}
 			bool flag = false;
-			Texture2D texture2D = new Texture2D(num, num, TextureFormat.RGBA32, false);
+			texture2D = new Texture2D(num, num, TextureFormat.RGBA32, false);
 			byte[] data = new byte[0];
 			if (mediumFriendAvatar > 0)
 			{
@@ -297,6 +298,10 @@ public class SteamNetwork
 		catch (Exception ex)
 		{
 			Debug.Log(ex.Message);
+		}
+		if (texture2D != null)
+		{
+			UnityEngine.Object.Destroy(texture2D);
 		}
 		return null;
 	}

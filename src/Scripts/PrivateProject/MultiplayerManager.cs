@@ -1618,8 +1618,8 @@ protected void SendPing()
             p2Score = 1f;
         }
 
-        p1Estimate = 64f * (p1Score - p1Estimate0);
-        p2Estimate = 64f * (p2Score - p2Estimate0);
+        p1Estimate = 64f * mult * (p1Score - p1Estimate0);
+        p2Estimate = 64f * mult * (p2Score - p2Estimate0);
 
         myLastSkill += Mathf.RoundToInt(p1Estimate);
         oppLastSkill += Mathf.RoundToInt(p2Estimate);
@@ -1974,7 +1974,7 @@ protected void SendPing()
         if (multiplayerScene != null)
             multiplayerScene.RefreshPlayerAvatarPanel(0);
 
-        if (GooglePlayGames.PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants () [0].ParticipantId == GooglePlayGames.PlayGamesPlatform.Instance.RealTime.GetSelf ().ParticipantId) {
+        if (steamNetwork.IamLobbyOwner) {
             SetLobbyOwner (true);
             SetLobbyMemberLimit (2, false);
 
@@ -2052,12 +2052,12 @@ protected void SendPing()
                     default:
                         if (statusBar != null)
                             statusBar.HideStatusMsg();
-                        if (multiplayerScene != null)
+                        if (multiplayerScene != null && member != null)
                         {
                             multiplayerScene.HideAvatarPanel(member.playerId, true);
                             multiplayerScene.ResetSlot(member.playerId);
                         }
-                        if (member.playerId == 1)
+                        if (member != null && member.playerId == 1)
                         {
                             var member0 = GetLobbyMemberById(0);
                             if (member0 != null)
@@ -2107,18 +2107,18 @@ protected void SendPing()
                 {
                     case ClientState.Playing:
                         OnMemberLeftInGame(steamId);
-                        OnPlayerDied(member.playerId, member.steamID.m_SteamID);
+                        if (member != null) OnPlayerDied(member.playerId, member.steamID.m_SteamID);
                         break;
                     case ClientState.WarmupLevel:
                         OnMemberLeftInGame(steamId);
-                        OnPlayerDied(member.playerId, member.steamID.m_SteamID);
+                        if (member != null) OnPlayerDied(member.playerId, member.steamID.m_SteamID);
                         break;
                     case ClientState.GameFinished:
                         OnMemberLeftInGame(steamId);
                         break;
                     case ClientState.Connected:
                         OnMemberLeftInGame(steamId);
-                        OnPlayerDied(member.playerId, member.steamID.m_SteamID);
+                        if (member != null) OnPlayerDied(member.playerId, member.steamID.m_SteamID);
                         if (!wasOwner && imLobbyOwner)
                         {
                             SendStartGame();
@@ -2153,7 +2153,7 @@ protected void SendPing()
 
         CloseP2PSessionWithUser(steamId);
 
-        if (!leftMembers.ContainsKey(steamId))
+        if (!leftMembers.ContainsKey(steamId) && lobbyMembers.ContainsKey(steamId))
         {
             LobbyMember member = new LobbyMember(lobbyMembers[steamId]);
             member.ready = true;
@@ -2834,13 +2834,16 @@ protected void SendPing()
 
     public void OnLobbyCreated(LobbyCreated_t pCallback, bool bIOFailure)
     {
-        if (bIOFailure && pCallback.m_eResult == EResult.k_EResultOK)
+        if (!bIOFailure && pCallback.m_eResult == EResult.k_EResultOK)
         {
         }
         else
         {
             switch (pCallback.m_eResult)
             {
+                case EResult.k_EResultOK:
+                    ShowErrorMessage(MessageTextID.Err_FailedToCreateLobby);
+                    break;
                 case EResult.k_EResultNoConnection:
                     ShowErrorMessage(MessageTextID.Err_SteamHasNoConnection);
                     break;
@@ -2943,7 +2946,7 @@ protected void SendPing()
 
     public bool SendP2PPacketUnreliable(CSteamID steamIDRemote, BaseServerMessage message)
     {
-        return SendP2PPacket(steamIDRemote, message.ToBytes());
+        return SendP2PPacketUnreliable(steamIDRemote, message.ToBytes());
     }
 
     public bool SendP2PPacketUnreliable(CSteamID steamIDRemote, byte[] data)

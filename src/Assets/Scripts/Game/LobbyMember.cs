@@ -51,5 +51,6 @@ public class LobbyMember
         wins = source.wins;
         best = source.best;
         isValid = source.isValid;
+        ready = source.ready;
     }
 }

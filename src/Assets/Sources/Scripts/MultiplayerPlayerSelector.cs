@@ -86,7 +86,7 @@ public class MultiplayerPlayerSelector : MonoBehaviour
                 }
             case ReadyState.NotReady:
                 {
-                    if (playerId == PlayerID.Player) { readyButton.interactable = true; }
+                    if (playerId == PlayerID.Player) { readyButton.interactable = true; readyButton.gameObject.SetActive(true); }
                     readyText.text = "NOT READY";
                     this.StopForceReadyTimeout();
                     break;
@@ -262,7 +262,7 @@ public class MultiplayerPlayerSelector : MonoBehaviour
         }
         else
         {
-            StartCoroutine(WaitForData());
+            StartCoroutine("WaitForData");
         }
     }
     /// <summary>
@@ -324,7 +324,7 @@ public class MultiplayerPlayerSelector : MonoBehaviour
         if (dataRequest)
         {
             dataRequest = false;
-            StartCoroutine(WaitForData());
+            StartCoroutine("WaitForData");
         }
     }
 

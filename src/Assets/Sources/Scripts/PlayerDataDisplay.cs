@@ -16,8 +16,8 @@ public class PlayerDataDisplay : MonoBehaviour {
 
     public void Refresh()
     {
-        StopCoroutine(RefreshPlayers());
-        StartCoroutine(RefreshPlayers());
+        StopCoroutine("RefreshPlayers");
+        StartCoroutine("RefreshPlayers");
     }
 
     IEnumerator RefreshPlayers()
@@ -43,6 +43,6 @@ public class PlayerDataDisplay : MonoBehaviour {
 
         yield return new WaitForSeconds(2.0f);
 
-        StartCoroutine(RefreshPlayers());
+        StartCoroutine("RefreshPlayers");
     }
 }

@@ -72,7 +72,7 @@ public class PlayerReadyButton : MonoBehaviour
 
     public void StartTimer(PlayerReadyButton readyButtonTimer, Action onFinished = null)
     {
-        this.StartTimer(readyButtonTimer.timerTimeOut - this.Elapsed, onFinished);
+        this.StartTimer(readyButtonTimer.Elapsed, onFinished);
     }
 
     public void OnTimerFinished()

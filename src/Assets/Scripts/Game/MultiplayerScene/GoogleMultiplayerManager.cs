@@ -61,6 +61,7 @@ public class GoogleMultiplayerManager : MonoBehaviour
     {
         if (!_mSigningIn)
         {
+            _mSigningIn = true;
             PlayGamesPlatform.Instance.Authenticate(_mAuthCallback, silent);
         }
         else if(DebuggerLog.GlobalLog)

@@ -80,7 +80,7 @@ public class GoogleMultiplayerPlayerSelector : MonoBehaviour {
     {
         ILocalUser localUser = PlayGamesPlatform.Instance.localUser;
 
-        string avatarUrl = PlayGamesPlatform.Instance.GetUserImageUrl();
+        string avatarUrl = PlayGamesPlatform.Instance.GetUserImageUrl() ?? string.Empty;
 
         UnityEngine.Sprite avatar = UnityEngine.Sprite.Create(DefaultAvatar, new Rect(0, 0, DefaultAvatar.width, DefaultAvatar.height), new Vector2(0, 0));
 
@@ -104,12 +104,16 @@ public class GoogleMultiplayerPlayerSelector : MonoBehaviour {
         LeaderboardTimeSpan.AllTime,
         (data) =>
         {
-            rank = data.PlayerScore.rank.ToString();
-            skill = data.PlayerScore.formattedValue;
+            if (data.Valid && data.PlayerScore != null)
+            {
+                rank = data.PlayerScore.rank.ToString();
+                skill = data.PlayerScore.value.ToString();
 
-            MultiplayerManager.Instance.myLastSkill = int.Parse (data.PlayerScore.formattedValue);
-                
-            valid = data.Valid;
+                MultiplayerManager.Instance.myLastSkill = (int)data.PlayerScore.value;
+            }
+
+            // a failed load goes on with rank and skill 0; the next refresh asks again
+            valid = true;
 
             Player1Avatar.avatarRank.text = rank;
             Player1Avatar.avatarSkill.text = skill;
@@ -139,7 +143,7 @@ public class GoogleMultiplayerPlayerSelector : MonoBehaviour {
 
         string opponentAvatarUrl = opponentData[3];
 
-        StartCoroutine(DownloadImage(opponentAvatarUrl, 1));
+        yield return StartCoroutine(DownloadImage(opponentAvatarUrl, 1));
 
         UnityEngine.Sprite avatar = UnityEngine.Sprite.Create(images[1], new Rect(0, 0, images[1].width, images[1].height), Vector2.zero);
 
@@ -169,6 +173,9 @@ public class GoogleMultiplayerPlayerSelector : MonoBehaviour {
 				yield return null;
 			}
 
+			if (images[playerId] != DefaultAvatar) {
+				Destroy(images[playerId]);
+			}
 			if (www.error == null) {
 				images[playerId] = www.texture;
             } else {
@@ -176,6 +183,7 @@ public class GoogleMultiplayerPlayerSelector : MonoBehaviour {
 				if (DebuggerLog.GlobalLog)
 					Debug.Log ("Error downloading image: " + www.error);
 			}
+			www.Dispose();
 		} else {
 			if (DebuggerLog.GlobalLog)
 				Debug.Log ("No URL found.");

@@ -281,11 +281,13 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
         List<GooglePlayGames.BasicApi.Multiplayer.Participant> participants = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants();
         multiManager.SetLobbyOwner(participants[0].ParticipantId == PlayGamesPlatform.Instance.RealTime.GetSelf().ParticipantId);
         multiManager.setClientState(ClientState.WaitingForOpponent);
+        Saver.Instance.peer = Enums.Peer.Client;
 
         if (multiManager.ImLobbyOwner)
         {
             multiManager.UpdateLobbyStageId(Saver.Instance.LastMultiLevelID);
             multiManager.UpdateLobbyDifficulty((int)Saver.Instance.difficulty);
+            Saver.Instance.peer = Enums.Peer.Server;
         }
 
         multiManager.UpdateLobbyCharID(Saver.Instance.LastMultiPlayerID);

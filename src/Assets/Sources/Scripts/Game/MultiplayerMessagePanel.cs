@@ -80,7 +80,7 @@ public class MultiplayerMessagePanel : MonoBehaviour
     private void ShowDots()
     {
         this.StopCoroutine("ShowWaitingIndicator");
-        this.StartCoroutine(ShowWaitingIndicator());
+        this.StartCoroutine("ShowWaitingIndicator");
     }
 
     /// <summary>

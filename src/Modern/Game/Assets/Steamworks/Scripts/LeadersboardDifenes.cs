@@ -14,7 +14,7 @@ public class Leaderboard
     public static string Moscow = "GOOGLE_PLAY_LEADERBOARD_MOSCOW";
     public static string Ireland = "GOOGLE_PLAY_LEADERBOARD_IRELAND";
     public static string Warsaw = "GOOGLE_PLAY_LEADERBOARD_WARSAW";
-    public static string Warsaw2 = "GOOGLE_PLAY_LEADERBOARD_WARSAW";
+    public static string Warsaw2 = "GOOGLE_PLAY_LEADERBOARD_WARSAW2";
     public static string JapanBonus = "GOOGLE_PLAY_LEADERBOARD_JAPANBONUS";
     public static string JapanBonusMariachi = "GOOGLE_PLAY_LEADERBOARD_JAPANBONUSMARIACHI";
     public static string JapanBonusWitchDoctor = "GOOGLE_PLAY_LEADERBOARD_JAPANBONUSWITCHDOCTOR";
