@@ -195,10 +195,10 @@ public partial class SpriteAssetFrame
         else
         {
            left = this.textureRect.xMin;
-           top = textureWidth - this.textureRect.yMin;
+           top = textureHeight - this.textureRect.yMin;
 
            right = this.textureRect.xMin + this.textureRect.height;
-           bottom =  textureWidth - (this.textureRect.yMin + this.textureRect.width);
+           bottom =  textureHeight - (this.textureRect.yMin + this.textureRect.width);
         }
 
         if(!this.rotated)

@@ -152,13 +152,13 @@ public class Fade : MonoBehaviour
       if (mode == FadeMode.In)
       {
         SetAlpha(1.0f - startValue);
-        SetAudioVol( 1.0f  - startValue);
+        SetAudioVol(startValue);
       }
 
       if (mode == FadeMode.Out)
       {
         SetAlpha(startValue);
-        SetAudioVol(startValue);
+        SetAudioVol(1.0f - startValue);
       }
 
       elapsed = startValue;
@@ -326,8 +326,8 @@ public class Fade : MonoBehaviour
       Hide();
     }
 
-    OnFadeFinished();
     enabled = false;
+    OnFadeFinished();
   }
 
   public void InteractiveFade(FadeMode fadeMode, float time)

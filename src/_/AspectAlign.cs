@@ -100,7 +100,7 @@ public class AspectAlign : MonoBehaviour
 			const float min = 4f/3f, max = MAX_ASPECT;
 			var aspect = cam.aspect;
 			aspect = aspect > max ? max : aspect;
-			var s = (aspect - min)/(max - aspect);
+			var s = (aspect - min)/(max - min);
 			
 			var tmp = Vector3.Lerp(objectToAlign.localScale, maxScale, s);
 			objectToAlign.localScale = tmp;

@@ -81,6 +81,10 @@ namespace Frederic.Tests {
                 Assert.False(Showing(run, "Hard"));
                 Assert.Equal("1001", GameObject.Find("NormalScore").GetComponent<Text>().text);
                 Assert.Equal(2, Enumerable.Range(1, 3).Count(i => Showing(run, "NormalStar" + i)));
+                // France's Hard, open to all, shows its score again
+                run.Do("press Escape", "wait 0.5", "click France", "wait 0.5");
+                Assert.True(Showing(run, "Hard"));
+                Assert.True(GameObject.Find("HardScore").GetComponent<Text>().enabled);
                 run.Do("press Escape", "wait 0.5", "click BonusStages", "wait 0.5", "click JapanBonusMariaczi", "wait 0.5");
                 Assert.True(Showing(run, "BonusLockedPopup"));
                 Assert.True(Showing(run, "NeedsHard"));

@@ -47,6 +47,7 @@ namespace Frederic.Tests {
                 s.KeyboardControls = new[] { KeyCode.Q, KeyCode.W, KeyCode.E, KeyCode.R, KeyCode.T, KeyCode.Y, KeyCode.U };
                 s.OpponentWonSpecial = true;
                 s.DontAutosearchLobbies = true;
+                s.TimePlayed = 25 * 3600 + 61;
                 s.RegisterMultiplayerEndgame(true, Enums.Figure.Frederic, 2, Enums.FredericLevel.Japan);
                 Assert.True(s.WritePrefsSynchonously(true));
                 data = run.Data;
@@ -72,6 +73,8 @@ namespace Frederic.Tests {
                 Assert.True(s.DontAutosearchLobbies);
                 Assert.True(s.HasDefeatedOnDifferentStages(1));
                 Assert.True(s.HasDefeatedDifferentFiguresCount(1));
+                run.Do("click Stats", "wait 0.5");
+                Assert.Equal("25h 01m 01s", GameObject.Find("TimePlayed").GetComponent<UnityEngine.UI.Text>().text);
                 Assert.Empty(run.Errors);
             }
         }

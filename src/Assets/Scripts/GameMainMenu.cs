@@ -701,6 +701,7 @@ public class GameMainMenu : BaseCamerasConfig {
 
 	void DisplayMainBoard ()
 	{
+		CancelInvoke("DisplayMainBoard");
 		DisplayBoard (MenuBorads.Main, false);
 		DisplayBackground (MenuBackgrounds.Bkg0);
 		mainButtons [10].gameObject.SetActive (false); // restore
@@ -1431,6 +1432,8 @@ public class GameMainMenu : BaseCamerasConfig {
 
 				Saver.Instance.sceneToLoad = lvl - 1;
 				Saver.Instance.dontPlayIntro = true;
+
+				LoaderScene();
 			}
 			else
 			{
@@ -1474,9 +1477,9 @@ public class GameMainMenu : BaseCamerasConfig {
     {
         arenaReturnToPlay = returnToPlay;
         DisplayBoard(MenuBorads.ArenaChapterSelect, true);
-        arenaPadlockPopup.SetActive(false);
-        arenaDifficultyPopup.SetActive(false);
-        arenaUnlockPopup.SetActive(false);
+        HideArenaPadlockPopup();
+        HideArenaDifficultyPopup();
+        HideArenaUnlockPopup();
         arenaChapterSelectUnlock.SetActive(false);
         Saver.Instance.Mode = GameMode.ChapterSelect;
         SetArenaChapterButtons();

@@ -70,6 +70,7 @@ public class SceneLoader : BaseCamerasConfig {
         fadeScript = Fade.Instance;
 
         _instance = this;
+        _initialized = true;
     }
 
     public void Hide()
@@ -360,7 +361,7 @@ public class SceneLoader : BaseCamerasConfig {
         notificationParent.SetActive(false);     
         _isPerformingOperation = false;
 
-        LoadLevelAsync(level);
+        LoadLevelAsync(level, loadAdditive, onLevelLoadedDelegate);
     }
     
     void LoadLevelAsyncNow(int level)

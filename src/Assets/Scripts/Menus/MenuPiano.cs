@@ -260,6 +260,7 @@ public class MenuPiano : MonoBehaviour
         }
         else if (Input.GetKey(KeyCode.Escape))
         {
+            waitingForInput = false;
             SetStatusText(pianoMessages[0]);
 
             for (int i = 0; i < keys.Length; i++)

@@ -79,7 +79,7 @@ public class MainMenuOptionsPanel : BaseMenuPanel
 
         Resolution resolution = Screen.currentResolution;
 
-        for (int i = 1; i < availableResolutions.Length; ++i)
+        for (int i = 0; i < availableResolutions.Length; ++i)
         {
             if (availableResolutions[i].width == resolution.width
                 && availableResolutions[i].height == resolution.height)

@@ -41,7 +41,7 @@ public class MainMenuStatsPanel : BaseMenuPanel
         local[0].text = Saver.Instance.HighestCombo.ToString();
         local[2].text = Saver.Instance.MultiplayerWins.ToString();
         TimeSpan time = TimeSpan.FromSeconds(Saver.Instance.TimePlayed);
-        local[3].text = string.Format("{0}h {1:D2}m {2:D2}s", time.Hours, time.Minutes, time.Seconds);
+        local[3].text = string.Format("{0}h {1:D2}m {2:D2}s", (int)time.TotalHours, time.Minutes, time.Seconds);
 
     }
 

@@ -17,6 +17,7 @@ public class AndroidShowToast
         {
             _unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             _currentActivity = _unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            _unityPlayer.Dispose();
             _context = _currentActivity.Call<AndroidJavaObject>("getApplicationContext");
 
             _toastMessage = toast;
@@ -43,5 +44,8 @@ public class AndroidShowToast
 
         AndroidJavaObject toast = Toast.CallStatic<AndroidJavaObject>("makeText", _context, javaString, Toast.GetStatic<int>(lengthToast));
         toast.Call("show");
+        toast.Dispose();
+        javaString.Dispose();
+        Toast.Dispose();
     }
 }

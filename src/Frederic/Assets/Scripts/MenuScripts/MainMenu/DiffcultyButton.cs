@@ -10,10 +10,10 @@ public class DiffcultyButton : MonoBehaviour
     public void SetAvailable(bool available)
     {
         button.gameObject.SetActive(available);
+        score.enabled = available;
 
         if (!available)
         {
-            score.enabled = false;
             SetStars(0);
         }
     }

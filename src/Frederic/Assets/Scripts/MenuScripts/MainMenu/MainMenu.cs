@@ -218,6 +218,11 @@ public class MainMenu : MonoBehaviour
             speakersImage.enabled = false;
             headphonesImage.enabled = false;
         }
+        else
+        {
+            speakersImage.enabled = true;
+            headphonesImage.enabled = true;
+        }
         
         if (aspect < 1.5f)
         {
