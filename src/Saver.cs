@@ -384,7 +384,7 @@ public class Saver : BaseCamerasConfig {
     public int LastRank {
         get { return lastRank; }
         set {
-            isDirty = false;
+            isDirty = true;
             lastRank = value;
         }
     }
@@ -392,7 +392,7 @@ public class Saver : BaseCamerasConfig {
     public int MultiplayerGames {
         get { return multiplayerGames; }
         set {
-            isDirty = false;
+            isDirty = true;
             multiplayerGames = value;
         }
     }
@@ -400,7 +400,7 @@ public class Saver : BaseCamerasConfig {
     public int MultiplayerWins {
         get { return multiplayerWins; }
         set {
-            isDirty = false;
+            isDirty = true;
             multiplayerWins = value;
         }
     }
@@ -408,7 +408,7 @@ public class Saver : BaseCamerasConfig {
     public int NotesCatched {
         get { return notesCatched; }
         set {
-            isDirty = false;
+            isDirty = true;
             notesCatched = value;
         }
     }
@@ -416,7 +416,7 @@ public class Saver : BaseCamerasConfig {
     public int HighestCombo {
         get { return highestCombo; }
         set {
-            isDirty = false;
+            isDirty = true;
             highestCombo = value;
         }
     }
@@ -424,7 +424,7 @@ public class Saver : BaseCamerasConfig {
     public float TimePlayed {
         get { return timePlayed; }
         set {
-            isDirty = false;
+            isDirty = true;
             timePlayed = value;
         }
     }
@@ -871,11 +871,11 @@ public class Saver : BaseCamerasConfig {
     }
 
     public static int buildIndex2level(int buildIndex) {
-        if (buildIndex < 0 || buildIndex > 64) {
+        if (buildIndex < 0 || buildIndex >= stageToLevel.Length) {
             if (DebuggerLog.GlobalLog) {
                 Debug.LogWarning("buildIndex2level: buildIndex out of bounds: " + buildIndex + ", setting france");
             }
-            return 1;
+            return 0;
         }
         else {
             return stageToLevel[buildIndex];

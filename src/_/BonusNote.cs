@@ -54,7 +54,7 @@ public class BonusNote : Note
                 {
                     writer.Write(noteAnimation[scaleDown].time);
                 }
-                writer.Write(dropTime - Time.time);
+                writer.Write(dropTime + noteAnimation[scaleDown].length - Time.time);
                 break;
 
             default:
@@ -113,16 +113,17 @@ public class BonusNote : Note
                     noteAnimation.Blend(scaleDown);
                     noteAnimation[scaleDown].time = reader.ReadSingle();
                     noteAnimation.Sample();
-
-                    dropTime = reader.ReadSingle();
-                    if(dropTime < 0.1f)
-                    {
-                        dropTime = 0.1f;
-                    }
-                    Invoke("Drop", dropTime);
-
-                    boxCollider.enabled = false;
                 }
+
+                dropTime = reader.ReadSingle();
+                if(dropTime < 0.1f)
+                {
+                    dropTime = 0.1f;
+                }
+                Invoke("Drop", dropTime);
+                dropTime = Time.time + dropTime - noteAnimation[scaleDown].length;
+
+                boxCollider.enabled = false;
 
                 break;
 

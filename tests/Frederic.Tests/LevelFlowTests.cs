@@ -102,6 +102,11 @@ namespace Frederic.Tests {
                 run.Do("press Escape", "wait 0.6");
                 Assert.Equal(GameGUI.GameState.Play, GameGUI.Instance.gameState);
                 Assert.True(music.isPlaying);
+
+                // coming back from the background pauses nothing
+                Engine.SendToAll("OnApplicationPause", false);
+                run.Do("wait 0.6");
+                Assert.Equal(GameGUI.GameState.Play, GameGUI.Instance.gameState);
                 Assert.Empty(run.Errors);
             }
         }

@@ -204,5 +204,20 @@ namespace Frederic.Tests {
                 Assert.Empty(run.Errors);
             }
         }
+
+        [Fact]
+        public void ANoteWithNoFreeNoteOfItsKindIsSkippedAndTheNextTakesItsOwnPath() {
+            using (Run run = Play.France()) {
+                run.Do("wait 2.5");
+                NoteEmitter emitter = NoteEmitter.Instance;
+                // four long notes on white keys at once: the pool holds three
+                foreach (int path in new[] { 0, 2, 4, 6 }) emitter.SendCommand(new CommandData { cmd = Command.LongNote, path = path, length = 1500 }, 0f);
+                emitter.SendCommand(new CommandData { cmd = Command.NormalNote, path = 1 }, 0f);
+                Assert.Equal(3, emitter.longWhiteNotes.Count(n => n.InUse));
+                Assert.Single(emitter.normalBlackNotes, n => n.InUse);
+                Assert.DoesNotContain(emitter.normalWhiteNotes, n => n.InUse);
+                Assert.Empty(run.Errors);
+            }
+        }
     }
 }

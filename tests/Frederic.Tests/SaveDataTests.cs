@@ -80,6 +80,23 @@ namespace Frederic.Tests {
         }
 
         [Fact]
+        public void StatisticsChangedInTheMenuAreWrittenWhenTheGameIsLeft() {
+            string data;
+            using (Run run = Menu()) {
+                Saver.Instance.LastRank = 7;
+                Saver.Instance.IncreaseMultiGames();
+                run.Do("click Exit");
+                Assert.True(run.Until(() => run.Player.Quitting));
+                data = run.Data;
+            }
+            using (Run run = Menu(data)) {
+                Assert.Equal(7, Saver.Instance.LastRank);
+                Assert.Equal(1, Saver.Instance.MultiplayerGames);
+                Assert.Empty(run.Errors);
+            }
+        }
+
+        [Fact]
         public void ADamagedSaveFallsBackToDefaultsAndIsWrittenAgain() {
             byte[] good;
             string data;

@@ -49,6 +49,7 @@ public class LongNote : Note
         var trailEnabled = reader.ReadBoolean();
         trail.enabled = trailEnabled;
         var trailTime2 = reader.ReadSingle();
+        trail.time = trailTime2;
         catchSecond = reader.ReadInt32();
         switch (noteState)
         {

@@ -106,17 +106,18 @@ public class SlideNote : Note
 		case NoteState.Catch:
 			arrowAnimation.Stop();
 			ConnectPianoKeysDelegates();
-			UpdateArrowPosition(pianoInstance.keys[path].brodcastCollider);
-			catchTime = reader.ReadSingle();
+			UpdateArrowPosition(pianoInstance.keys[arrowCurrentPath].brodcastCollider);
+			catchTime = invokeReleaseTime - reader.ReadSingle();
 			if (catchTime < 0.1f)
 			{
 				catchTime = 0.1f;
 			}
 			StartCoroutine(arrowPositionCoroutineName);
 			Invoke(invokeRealeaseMethodName, catchTime);
+			catchTime = Time.time + catchTime - invokeReleaseTime;
 			break;
 		case NoteState.Drop:
-			cleanTime = reader.ReadSingle();
+			cleanTime = noteAnimation[scaleDown].length - reader.ReadSingle();
 			if (cleanTime < 0.1f)
 			{
 				cleanTime = 0.1f;
@@ -129,6 +130,7 @@ public class SlideNote : Note
 				noteAnimation.Sample();
 			}
 			Invoke(cleanObjectMethodName, cleanTime);
+			cleanTime = Time.time + cleanTime - noteAnimation[scaleDown].length;
 			break;
 		}
 	}

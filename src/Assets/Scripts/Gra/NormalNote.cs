@@ -25,7 +25,7 @@ public class NormalNote : Note {
         base.Read(reader);
         switch (noteState) {
             case NoteState.Catch:
-                cleanTime = reader.ReadSingle();
+                cleanTime = noteAnimation[scaleDown].length - reader.ReadSingle();
                 noteAnimation.Play(scaleDown);
                 if (reader.ReadBoolean())
                     noteAnimation[scaleDown].time = reader.ReadSingle();
@@ -35,6 +35,7 @@ public class NormalNote : Note {
                 if (cleanTime < 0.1f)
                     cleanTime = 0.1f;
                 Invoke(cleanObjectMethodName, cleanTime);
+                cleanTime = Time.time + cleanTime - noteAnimation[scaleDown].length;
                 break;
         }
     }

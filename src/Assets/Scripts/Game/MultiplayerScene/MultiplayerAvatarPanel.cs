@@ -112,7 +112,7 @@ public class MultiplayerAvatarPanel : AvatarPanel
         if (Saver.Instance.MultiplayerGames < 5 && isLocalPlayer)
         {
             avatarRank.text = "NOT YET RANKED";
-            avatarRank.gameObject.SetActive (false);
+            avatarRank.gameObject.SetActive (true);
         }
         else
         {

@@ -171,6 +171,7 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 		writer.Write( sceneAnimation[sceneAnimation.clip.name].time );
 		writer.Write( musicAudioSource.timeSamples );
 		writer.Write( Saver.cheats );
+		writer.Write( currentItem );
 
 		if( releaseNotePathList == null )
 		{
@@ -240,6 +241,7 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 		_saveTimeSamples = reader.ReadInt32();
 
 		Saver.cheats = reader.ReadBoolean();
+		currentItem = reader.ReadInt32();
 
 		int val = reader.ReadInt32();
 		if( val < 0 ) releaseNotePathList = null;
@@ -426,6 +428,7 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 			{
 				if( DebuggerLog.GlobalLog) Debug.LogWarning( string.Format( "Incorrect application level, expected {0}, current {1}", levelToLoad,  UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex ) );
 				FredericSaveGame.DeleteSaveGame();
+				Invoke("StartGame", 2f );
 			}
 		}
 		else 
@@ -484,12 +487,12 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 			{
 				if ( !normalBlackNotes[i].InUse)
 				{
-					normalBlackNotes[i].Use(releaseNotePathList[0], 0f);
+					normalBlackNotes[i].Use(releaseNotePathList[0], timeDelta);
 					break;
 				}
 				if( i == normalBlackNotes.Length -1 )
 				{
-					return;
+					break;
 				}
 			}
 		} 
@@ -499,12 +502,12 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 			{
 				if (!normalWhiteNotes[i].InUse)
 				{
-					normalWhiteNotes[i].Use(releaseNotePathList[0], 0f);
+					normalWhiteNotes[i].Use(releaseNotePathList[0], timeDelta);
 					break;
 				}
 				if( i == normalWhiteNotes.Length -1 )
 				{
-					return;
+					break;
 				}
 			}
 		}
@@ -532,7 +535,7 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 				}
 				if( i == longBlackNotes.Length -1 )
 				{
-					return;
+					break;
 				}
 			}
 		} 
@@ -548,7 +551,7 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 				}
 				if( i == longWhiteNotes.Length -1 )
 				{
-					return;
+					break;
 				}
 			}
 		}
@@ -574,7 +577,7 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 				}
 				if( i == slideBlackNote.Length -1 )
 				{
-					return;
+					break;
 				}
 			}
 		} 
@@ -589,7 +592,7 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 				}
 				if( i == slideWhiteNote.Length -1 )
 				{
-					return;
+					break;
 				}
 			}
 		}
@@ -704,6 +707,7 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
     void OnApplicationPause( bool pause )
     {
 		if(DebuggerLog.GlobalLog) Debug.Log( "OnPause: " + pause);
+		if( !pause ) return;
 
 		if( Saver.Instance.Mode != GameMode.Multiplayer )
 		{

@@ -237,6 +237,12 @@ public class MainMenu : MonoBehaviour
             Pivot.x = mainParentPivotX;
             mainParentRectTr.pivot = Pivot;
         }
+        else
+        {
+            // the wide layout, where the lerps above end
+            fredericRectTr.pivot = new Vector2(0f, fredericRectTr.pivot.y);
+            mainParentRectTr.pivot = new Vector2(.50f, mainParentRectTr.pivot.y);
+        }
     }
 
     /// <summary>
