@@ -375,8 +375,8 @@ namespace Player {
             return all;
         }
 
-        /// <summary>A figure's script, its highest damage level (SetDamageLevel's last case) and, for each of its Animation fields, the clips that its
-        /// code plays.</summary>
+        /// <summary>A figure's script, its highest damage level (SetDamageLevel's last case) and, for each of its
+        /// Animation fields, the clips that its code plays.</summary>
         static object[] FigureParts(Enums.Figure figure) {
             switch (figure) {
                 case Enums.Figure.Chopin:
