@@ -10,9 +10,9 @@ public class SpecialData : MonoBehaviour
 
 	private int OnCompareTransform(Transform t1, Transform t2)
 	{
-		int num = int.Parse(t1.name[t1.name.Length - 1].ToString());
-		int value = int.Parse(t2.name[t2.name.Length - 1].ToString());
-		return num.CompareTo(value);
+		int firstNumber = int.Parse(t1.name[t1.name.Length - 1].ToString());
+		int secondNumber = int.Parse(t2.name[t2.name.Length - 1].ToString());
+		return firstNumber.CompareTo(secondNumber);
 	}
 
 	private Special CreateSpecial(Transform tr)
@@ -30,30 +30,30 @@ public class SpecialData : MonoBehaviour
 
 	public void Reset()
 	{
-		List<Transform> list = new List<Transform>();
-		List<Transform> list2 = new List<Transform>();
+		List<Transform> attackTransforms = new List<Transform>();
+		List<Transform> hitTransforms = new List<Transform>();
 		foreach (Transform item in base.transform)
 		{
 			if (item.name.Contains("Attack"))
 			{
-				list.Add(item);
+				attackTransforms.Add(item);
 			}
 			else
 			{
-				list2.Add(item);
+				hitTransforms.Add(item);
 			}
 		}
-		list.Sort(OnCompareTransform);
-		list2.Sort(OnCompareTransform);
-		Attacks = new Special[list.Count];
-		for (int i = 0; i < list.Count; i++)
+		attackTransforms.Sort(OnCompareTransform);
+		hitTransforms.Sort(OnCompareTransform);
+		Attacks = new Special[attackTransforms.Count];
+		for (int i = 0; i < attackTransforms.Count; i++)
 		{
-			Attacks[i] = CreateSpecial(list[i]);
+			Attacks[i] = CreateSpecial(attackTransforms[i]);
 		}
-		Hits = new Special[list2.Count];
-		for (int j = 0; j < list2.Count; j++)
+		Hits = new Special[hitTransforms.Count];
+		for (int j = 0; j < hitTransforms.Count; j++)
 		{
-			Hits[j] = CreateSpecial(list2[j]);
+			Hits[j] = CreateSpecial(hitTransforms[j]);
 		}
 	}
 }
