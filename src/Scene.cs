@@ -133,10 +133,10 @@ public class Scene : MonoBehaviour {
 		figureGo.transform.localPosition = Vector3.zero;
 		figureGo.transform.localRotation = Quaternion.identity;
 		figureGo.transform.localScale = Vector3.one;
-		BaseFigure complete =  figureGo.GetComponent<BaseFigure>();
-		complete.Initialize(specialData);
+		BaseFigure loadedFigure =  figureGo.GetComponent<BaseFigure>();
+		loadedFigure.Initialize(specialData);
 
-		return complete;
+		return loadedFigure;
     }
 
 	float GetSceneAspect()
