@@ -30,13 +30,13 @@ public class LRend : MonoBehaviour
             position = posZero;
 
         //Spawn one of the objects
-        GameObject obj = (GameObject)GameObject.Instantiate(example);
+        GameObject dot = (GameObject)GameObject.Instantiate(example);
         //Set the parent and position
-        obj.transform.parent = lineSegmentContainer.transform;
-        obj.transform.position = position;
+        dot.transform.parent = lineSegmentContainer.transform;
+        dot.transform.position = position;
         currentIndex++;
         //Face the look at object
-        obj.transform.LookAt(lookAtObj);
+        dot.transform.LookAt(lookAtObj);
     }
 
     void Update()
