@@ -192,19 +192,19 @@ public class GameStats : BaseCamerasConfig
     /// </summary>
     private void SetNoteValues()
     {
-        int temp;
+        int percent;
 
-        temp = Mathf.RoundToInt(100 * (float)notesCatched[(int)Enums.ScoreZone._Good] / (float)totalNotes);
-        SetValue(GameStatsItem.GoodNotes, temp);
+        percent = Mathf.RoundToInt(100 * (float)notesCatched[(int)Enums.ScoreZone._Good] / (float)totalNotes);
+        SetValue(GameStatsItem.GoodNotes, percent);
 
-        temp = Mathf.RoundToInt(100 * (float)notesCatched[(int)Enums.ScoreZone._Excelent] / (float)totalNotes);
-        SetValue(GameStatsItem.ExcellentNotes, temp);
+        percent = Mathf.RoundToInt(100 * (float)notesCatched[(int)Enums.ScoreZone._Excelent] / (float)totalNotes);
+        SetValue(GameStatsItem.ExcellentNotes, percent);
 
-        temp = Mathf.RoundToInt(100 * (float)notesCatched[(int)Enums.ScoreZone._Perfect] / (float)totalNotes);
-        SetValue(GameStatsItem.PerfectNotes, temp);
+        percent = Mathf.RoundToInt(100 * (float)notesCatched[(int)Enums.ScoreZone._Perfect] / (float)totalNotes);
+        SetValue(GameStatsItem.PerfectNotes, percent);
 
-        temp = Mathf.RoundToInt(100 * (float)missedNotes / (float)totalNotes);
-        SetValue(GameStatsItem.MissedNotes, temp);
+        percent = Mathf.RoundToInt(100 * (float)missedNotes / (float)totalNotes);
+        SetValue(GameStatsItem.MissedNotes, percent);
     }
     /// <summary>
     /// Accepts a note golden notes
