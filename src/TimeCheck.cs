@@ -4,11 +4,11 @@ public class TimeCheck : MonoBehaviour
 {
     public void CheckCurrentTime(string testName)
     {
-        CutsceneController c = FindObjectOfType(typeof(CutsceneController)) as CutsceneController;
-        float time = c.currentTime;
-        if (c.state != null && c.state.enabled)
+        CutsceneController controller = FindObjectOfType(typeof(CutsceneController)) as CutsceneController;
+        float time = controller.currentTime;
+        if (controller.state != null && controller.state.enabled)
         {
-            time = c.globalTime + c.state.time;
+            time = controller.globalTime + controller.state.time;
         }
 
 		if (DebuggerLog.GlobalLog)
