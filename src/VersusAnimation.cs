@@ -60,18 +60,18 @@ public class VersusAnimation : BaseCamerasConfig
 		this.opponentEndLPosX = this.opponent.localPosition.x;
 
 		Vector3 pos = this.frederic.localPosition;
-		Sprite tmp = (this.frederic.GetComponent( typeof( Sprite ) ) as Sprite);
-		pos.x -= tmp.frame.textureRect.width * tmp.sizePercent * Mathf.Abs( tmp.transform.lossyScale.x );
+		Sprite sprite = (this.frederic.GetComponent( typeof( Sprite ) ) as Sprite);
+		pos.x -= sprite.frame.textureRect.width * sprite.sizePercent * Mathf.Abs( sprite.transform.lossyScale.x );
 		this.frederic.localPosition = pos;
 
 
 		pos = this.opponent.localPosition;
 
-		tmp = (this.opponent.GetComponent( typeof( Sprite ) ) as Sprite);
+		sprite = (this.opponent.GetComponent( typeof( Sprite ) ) as Sprite);
 
-        if( tmp != null)
+        if( sprite != null)
         {
-            pos.x += tmp.frame.textureRect.width * tmp.sizePercent * Mathf.Abs( tmp.transform.lossyScale.x );
+            pos.x += sprite.frame.textureRect.width * sprite.sizePercent * Mathf.Abs( sprite.transform.lossyScale.x );
 		    this.opponent.localPosition = pos;
         }
         else
