@@ -273,13 +273,13 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 
     void AdjustCanvasSize()
     {
-        float limit = 2f * cameraUI.orthographicSize;
-        float otherLimit = limit * cameraUI.aspect;
+        float height = 2f * cameraUI.orthographicSize;
+        float width = height * cameraUI.aspect;
 
         RectTransform rt = cameraUI.GetComponent<RectTransform>();	
 
-        rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, limit);
-        rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, otherLimit);
+        rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
+        rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
     }
 
     private void Initialize() 
