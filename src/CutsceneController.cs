@@ -224,9 +224,9 @@ public class CutsceneController : BaseCutsceneController
 							nextState = takes[nextTake].animtionObject[takes[nextTake].animationName ];
 							takes[nextTake].animtionObject.Play(takes[nextTake].animationName);
 							
-							float f = totalTime - ( globalTime + state.time );
-							if (DebuggerLog.Cutscene) Debug.Log(f);
-							nextState.time = f;
+							float nextStateTime = totalTime - ( globalTime + state.time );
+							if (DebuggerLog.Cutscene) Debug.Log(nextStateTime);
+							nextState.time = nextStateTime;
 							
 							// use this trigger to catch sync problems with offsets
 							if (specialTakeSyncIndex >= 0 && nextTake == specialTakeSyncIndex)
@@ -314,7 +314,7 @@ public class CutsceneController : BaseCutsceneController
 
 		this.enabled = false;
 		
-		bool playTrainingAfter = false;
+		bool additive = false;
 
 
 		if (Saver.Instance.sceneAfterMovieAndGlobe >= 0)
@@ -352,7 +352,7 @@ public class CutsceneController : BaseCutsceneController
 
 		if (movieFinishMode != MovieFinishedMode.Interactive || Saver.Instance.movieBackToMenuOverride)
 		{
-			SceneLoader.Instance.LoadLevelAsync(0, playTrainingAfter);
+			SceneLoader.Instance.LoadLevelAsync(0, additive);
 		}
 	}
 
