@@ -82,9 +82,9 @@ public class Globe : BaseCamerasConfig
     }
 
     //Set the flight to play next
-    public static void MoveTo(int num)
+    public static void MoveTo(int moveNum)
     {
-        _moveto = Mathf.Clamp(num, 0, 8);
+        _moveto = Mathf.Clamp(moveNum, 0, 8);
     }
 
     public static int MoveTo()
