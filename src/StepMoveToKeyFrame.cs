@@ -14,7 +14,7 @@ public class StepMoveToKeyFrame : IAnimateKeyFrame
 	public float Elapsed;
 	public int Steps;
 	public float fSteps;
-	public float fElapsed2;
+	public float fStepElapsed;
 	public float fCurrent;
 	public int Id;
 	
@@ -33,7 +33,7 @@ public class StepMoveToKeyFrame : IAnimateKeyFrame
 	public bool Update()
 	{
 		this.Elapsed += Time.deltaTime * Speed;
-		fElapsed2 += Time.deltaTime * Speed;
+		fStepElapsed += Time.deltaTime * Speed;
 		if (this.Elapsed > 1f)
 		{
 			isPlaying = false;
@@ -41,9 +41,9 @@ public class StepMoveToKeyFrame : IAnimateKeyFrame
 			this.fCurrent = 1f;
 		}
 
-		while (isPlaying && fElapsed2 > fSteps)
+		while (isPlaying && fStepElapsed > fSteps)
 		{
-			fElapsed2 -= fSteps;
+			fStepElapsed -= fSteps;
 			this.fCurrent += fSteps;
 		}
 
@@ -55,7 +55,7 @@ public class StepMoveToKeyFrame : IAnimateKeyFrame
 	{
 		this.StartPos = Source.localPosition;
 		Elapsed = 0f;
-		this.fElapsed2 = 0f;
+		this.fStepElapsed = 0f;
 		this.fCurrent = 0f;
 		this.isPlaying = true;
 	}
