@@ -31,7 +31,7 @@ public class DelayKeyframe : IAnimateKeyFrame
 
 	public bool IsEqual(object obj)
 	{
-		return obj == (object)this;
+		return obj == this;
 	}
 
 	public int GetId()

@@ -70,7 +70,7 @@ public class FadeScriptKeyFrame : IAnimateKeyFrame
 
 	public bool IsEqual(object obj)
 	{
-		return obj == (object)this;
+		return obj == this;
 	}
 
 	public int GetId()

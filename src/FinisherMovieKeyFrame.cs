@@ -115,7 +115,7 @@ public class FinisherMovieKeyFrame : IAnimateKeyFrame
 
 	public bool IsEqual(object obj)
 	{
-		return obj == (object)this;
+		return obj == this;
 	}
 
 	public int GetId()

@@ -49,7 +49,7 @@ public class GUIScoreKeyFrame : IAnimateKeyFrame
 
 	public bool IsEqual(object obj)
 	{
-		return obj == (object)this;
+		return obj == this;
 	}
 
 	public int GetId()

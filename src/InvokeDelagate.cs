@@ -45,7 +45,7 @@ public class InvokeDelagate : IAnimateKeyFrame
 
 	public bool IsEqual(object obj)
 	{
-		return obj == (object)this;
+		return obj == this;
 	}
 
 	public int GetId()

@@ -53,7 +53,7 @@ public class MoveToLocalX : IAnimateKeyFrame
 
 	public bool IsEqual(object obj)
 	{
-		return obj != null && (obj == (object)this || obj == (object)this.obj);
+		return obj != null && (obj == this || obj == (object)this.obj);
 	}
 
 	public int GetId()

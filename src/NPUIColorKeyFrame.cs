@@ -54,7 +54,7 @@ public class NPUIColorKeyFrame : IAnimateKeyFrame
 
 	public bool IsEqual(object obj)
 	{
-		return obj != null && (obj == (object)this || obj == (object)this.obj);
+		return obj != null && (obj == this || obj == (object)this.obj);
 	}
 
 	public int GetId()

@@ -71,14 +71,14 @@ public class SimultaneousKeyFrame : IAnimateKeyFrame
 			return false;
 		}
 
-		if (obj == (object)this)
+		if (obj == this)
 		{
 			return true;
 		}
 
 		for (int i = 0; i < keyFrames.Length; i++)
 		{
-			if (keyFrames[i] != null && (obj == (object)keyFrames[i] || keyFrames[i].IsEqual(obj)))
+			if (keyFrames[i] != null && (obj == keyFrames[i] || keyFrames[i].IsEqual(obj)))
 			{
 				return true;
 			}
