@@ -121,14 +121,14 @@ public class Scene : MonoBehaviour {
 		Transform parent = player1? player1Slots[(int)figure] : player2Slots[(int)figure];				
 
 		string figureName = figure.ToString();
-		GameObject figureSpecialsGo = (GameObject) Instantiate(Resources.Load<GameObject>(string.Format("Prefabs/AttacksHits/{0}AttacksHits",figureName)));
+		GameObject figureSpecialsGo = Instantiate(Resources.Load<GameObject>(string.Format("Prefabs/AttacksHits/{0}AttacksHits",figureName)));
 
 		figureSpecialsGo.transform.parent =  specialsParent.transform; 
 		figureSpecialsGo.transform.localPosition = new Vector3(0f, 0f, 5f); 
 		SpecialData specialData = figureSpecialsGo.GetComponent<SpecialData>();
 		
 
-		GameObject figureGo = (GameObject) Instantiate(Resources.Load<GameObject>(string.Format("Prefabs/Figures/{0}Figure",figureName)));
+		GameObject figureGo = Instantiate(Resources.Load<GameObject>(string.Format("Prefabs/Figures/{0}Figure",figureName)));
 		figureGo.transform.parent = parent;
 		figureGo.transform.localPosition = Vector3.zero;
 		figureGo.transform.localRotation = Quaternion.identity;

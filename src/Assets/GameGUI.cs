@@ -1940,7 +1940,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 		
 		isPlayingSpecial = true;
 
-		if ((int)Saver.Instance.displayMode == (int)WiiUDisplayMode.TVOnly)
+		if (Saver.Instance.displayMode == WiiUDisplayMode.TVOnly)
 			SetSpecialCoversVisible(true);
 		
 		specialBackgroungs[currentSpecialBackground].gameObject.SetActive(true);		
@@ -2054,7 +2054,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
                 new NPScaleToLocalY(3, multiplayerPausePopup, popupEndSize, 0.5f, popupEase)
                 ),
                 new InvokeDelagate(4, (int id, object param) => {
-					if ((bool)param && (int)gameState == (int)GameState.Play) {
+					if ((bool)param && gameState == GameState.Play) {
 						TraceCollider.Instance.EnableInput();
 					}
 				}, multiplayerPausePopupVisible)

@@ -306,7 +306,7 @@ public class GameStats : BaseCamerasConfig
             _pos = keyboard.TransformPoint(_pos);
         }
 
-        VisualNoteStats _indicator = (Instantiate(visualIndicator.gameObject, _pos, Quaternion.identity) as GameObject).GetComponent<VisualNoteStats>();
+        VisualNoteStats _indicator = Instantiate(visualIndicator.gameObject, _pos, Quaternion.identity).GetComponent<VisualNoteStats>();
         _indicator.Setup(_isBlackNote, percent, zone, gradient.Evaluate(percent));
 
         #region ZPosList

@@ -30,7 +30,7 @@ public class LRend : MonoBehaviour
             position = posZero;
 
         //Spawn one of the objects
-        GameObject dot = (GameObject)GameObject.Instantiate(example);
+        GameObject dot = GameObject.Instantiate(example);
         //Set the parent and position
         dot.transform.parent = lineSegmentContainer.transform;
         dot.transform.position = position;
