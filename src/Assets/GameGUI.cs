@@ -221,11 +221,11 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 
         advantagePointerLPosition.x = advantagePointerMinX + (advantagePointerMaxX - advantagePointerMinX) * advantagePercent;
 
-        multiplierOrangeBar.progressBar[2] = multiplierProgressDict[multiplierValue];
-        multiplierOrangeBar.ProgressBar(Sprite.ProgressDirection.Top, multiplierOrangeBar.progressBar[2]);
+        multiplierOrangeBar.progressBar[(int)Sprite.ProgressDirection.Top] = multiplierProgressDict[multiplierValue];
+        multiplierOrangeBar.ProgressBar(Sprite.ProgressDirection.Top, multiplierOrangeBar.progressBar[(int)Sprite.ProgressDirection.Top]);
 
-        advantageGreenBar.progressBar[1] = advantagePercent;
-        advantageGreenBar.ProgressBar(Sprite.ProgressDirection.Right, advantageGreenBar.progressBar[1]);
+        advantageGreenBar.progressBar[(int)Sprite.ProgressDirection.Right] = advantagePercent;
+        advantageGreenBar.ProgressBar(Sprite.ProgressDirection.Right, advantageGreenBar.progressBar[(int)Sprite.ProgressDirection.Right]);
         advantagePointer.localPosition = advantagePointerLPosition;
     }
 
@@ -388,11 +388,11 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 
         advantagePointerLPosition.x = advantagePointerMinX + (advantagePointerMaxX - advantagePointerMinX) * advantagePercent;
 
-        multiplierOrangeBar.progressBar[2] = multiplierProgressDict[multiplierValue];
-        multiplierOrangeBar.ProgressBar(Sprite.ProgressDirection.Top, multiplierOrangeBar.progressBar[2]);
+        multiplierOrangeBar.progressBar[(int)Sprite.ProgressDirection.Top] = multiplierProgressDict[multiplierValue];
+        multiplierOrangeBar.ProgressBar(Sprite.ProgressDirection.Top, multiplierOrangeBar.progressBar[(int)Sprite.ProgressDirection.Top]);
 
-        advantageGreenBar.progressBar[1] = advantagePercent;
-        advantageGreenBar.ProgressBar(Sprite.ProgressDirection.Right, advantageGreenBar.progressBar[1]);
+        advantageGreenBar.progressBar[(int)Sprite.ProgressDirection.Right] = advantagePercent;
+        advantageGreenBar.ProgressBar(Sprite.ProgressDirection.Right, advantageGreenBar.progressBar[(int)Sprite.ProgressDirection.Right]);
         advantagePointer.localPosition = advantagePointerLPosition;
 
         if (Application.loadedLevel > 55 && Saver.Instance.Mode != GameMode.Multiplayer)
@@ -513,20 +513,20 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
         switch (Saver.Instance.difficulty)
         {
             case Enums.Difficulty.Easy:                
-                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[0] * 2f;
-                advantageDownPercent = advantagePercent / NoteEmitter.Instance.noteAmount[0];
+                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Easy] * 2f;
+                advantageDownPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Easy];
                 break;
 
             case Enums.Difficulty.Normal:                   
-                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[1] * 2f;
+                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Normal] * 2f;
                 break;
 
             case Enums.Difficulty.Hard:                
-                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[2] * 2f;
+                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Hard] * 2f;
                 break;
 
             case Enums.Difficulty.Chopin:                
-                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[3];
+                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Chopin];
                 break;
         }
         for (var i = 0; i < avatars.Length; i++)
@@ -549,23 +549,23 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
         switch (Saver.Instance.difficulty)
         {
             case Enums.Difficulty.Easy:                
-                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[0];
-                advantageDownPercent = advantagePercent / NoteEmitter.Instance.noteAmount[0];
+                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Easy];
+                advantageDownPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Easy];
                 break;
 
             case Enums.Difficulty.Normal:            
-                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[1];
-                advantageDownPercent = advantagePercent / NoteEmitter.Instance.noteAmount[1];
+                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Normal];
+                advantageDownPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Normal];
                 break;
 
             case Enums.Difficulty.Hard:
-                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[2] * 2f;
-                advantageDownPercent = advantagePercent / NoteEmitter.Instance.noteAmount[2] * 2f;
+                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Hard] * 2f;
+                advantageDownPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Hard] * 2f;
                 break;
 
             case Enums.Difficulty.Chopin:                
-                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[3] * 2f;
-                advantageDownPercent = advantagePercent / NoteEmitter.Instance.noteAmount[3] * 2f;
+                advantageUpPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Chopin] * 2f;
+                advantageDownPercent = advantagePercent / NoteEmitter.Instance.noteAmount[(int)Enums.Difficulty.Chopin] * 2f;
                 break;
         }
 
@@ -970,7 +970,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
                 break;
         }
 
-        if (scoreToSave >= NoteEmitter.Instance.maxScoreValue[3] * 0.95f)
+        if (scoreToSave >= NoteEmitter.Instance.maxScoreValue[(int)Enums.Difficulty.Chopin] * 0.95f)
 		{
             Platform.Current.UnlockGooglePlayAchievement(Achievements.GrandComposer);
 		}
@@ -1733,7 +1733,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 				break;
         }
         
-		if (scoreToSave >= NoteEmitter.Instance.maxScoreValue[3] * 0.95f)
+		if (scoreToSave >= NoteEmitter.Instance.maxScoreValue[(int)Enums.Difficulty.Chopin] * 0.95f)
 		{
             Platform.Current.UnlockGooglePlayAchievement(Achievements.GrandComposer);
 		}
@@ -1991,8 +1991,8 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 	            HideEvent(5, true);
 			}
 		}
-		multiplierOrangeBar.ProgressBar(Sprite.ProgressDirection.Top, Mathf.Lerp(multiplierOrangeBar.progressBar[2], multiplierProgressDict[multiplierValue], Time.deltaTime * multiplierLerpSpeed));
-        advantageGreenBar.ProgressBar(Sprite.ProgressDirection.Right, Mathf.Lerp(advantageGreenBar.progressBar[1], advantagePercent, Time.deltaTime * advantageLerpSpeed));
+		multiplierOrangeBar.ProgressBar(Sprite.ProgressDirection.Top, Mathf.Lerp(multiplierOrangeBar.progressBar[(int)Sprite.ProgressDirection.Top], multiplierProgressDict[multiplierValue], Time.deltaTime * multiplierLerpSpeed));
+        advantageGreenBar.ProgressBar(Sprite.ProgressDirection.Right, Mathf.Lerp(advantageGreenBar.progressBar[(int)Sprite.ProgressDirection.Right], advantagePercent, Time.deltaTime * advantageLerpSpeed));
 		
 		advantagePointerLPosition.x = Mathf.Lerp(advantagePointerLPosition.x, advantagePointerMinX + (advantagePointerMaxX - advantagePointerMinX) * advantagePercent, Time.deltaTime * advantageLerpSpeed);
 		advantagePointer.localPosition = advantagePointerLPosition;
