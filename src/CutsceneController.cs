@@ -319,11 +319,11 @@ public class CutsceneController : BaseCutsceneController
 
 		if (Saver.Instance.sceneAfterMovieAndGlobe >= 0)
 		{
-			Saver.Instance.sceneToLoad = 64;
+			Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.Globe;
 		}
 		else if (Saver.Instance.movieBackToMenuOverride || movieFinishMode == MovieFinishedMode.BackToMenu)
 		{
-			Saver.Instance.sceneToLoad = 1;
+			Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.MainMenu;
 			if (Saver.Instance.Mode == GameMode.SinglePlayer)
 			{
 				Saver.Instance.justBeatTheGame = movieFinishMode == MovieFinishedMode.BackToMenu;
@@ -352,7 +352,7 @@ public class CutsceneController : BaseCutsceneController
 
 		if (movieFinishMode != MovieFinishedMode.Interactive || Saver.Instance.movieBackToMenuOverride)
 		{
-			SceneLoader.Instance.LoadLevelAsync(0, additive);
+			SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading, additive);
 		}
 	}
 

@@ -154,7 +154,7 @@ public class VersusAnimation : BaseCamerasConfig
     private void LoadStage(int id, object param)
     {
         Saver.Instance.sceneToLoad = SceneManager.GetActiveScene().buildIndex + 1;
-        SceneLoader.Instance.LoadLevelAsync( 0, false, null);
+        SceneLoader.Instance.LoadLevelAsync( (int)Enums.LevelIndex.Loading, false, null);
     }
 
     void Update()

@@ -988,10 +988,10 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
         DisableInput();
 		TraceCollider.Instance.DisableInput();
 		
-		Saver.Instance.sceneToLoad = 2;
+		Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.MultiplayerMenu;
 		FredericSaveGame.DeleteSaveGame();
 		Fade.Instance.StartFade(Fade.FadeMode.Out, false, () => {
-			SceneLoader.Instance.LoadLevelAsync(0, false);
+			SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading, false);
 		});
 	}
 
@@ -1005,8 +1005,8 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
         TraceCollider.Instance.DisableInput();
         Fade.Instance.StartFade(Fade.FadeMode.Out, false, () => {
 			MultiplayerManager.Sepuku();
-			Saver.Instance.sceneToLoad = 2;
-			SceneLoader.Instance.LoadLevelAsync(0, false);
+			Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.MultiplayerMenu;
+			SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading, false);
 		});
     }
 	
@@ -1025,7 +1025,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 		Saver.Instance.sceneToLoad = (int)Saver.currentBuildLevel;
 		FredericSaveGame.DeleteSaveGame();
 		Fade.Instance.StartFade(Fade.FadeMode.Out, false, () => {
-			SceneLoader.Instance.LoadLevelAsync(0, false);
+			SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading, false);
 		});
     }
     public void OnMultiplayerPlayAgainButtonPressed()
@@ -1081,7 +1081,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 		Saver.Instance.sceneToLoad = (int)GetNextMultiplayerLevel();
 		FredericSaveGame.DeleteSaveGame();
 		Fade.Instance.StartFade(Fade.FadeMode.Out, false, () => {
-			SceneLoader.Instance.LoadLevelAsync(0, false);
+			SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading, false);
 		});
     }
 	
@@ -1100,7 +1100,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
                 if (level < 58 && Saver.Instance.IsLevelFinished(Saver.buildIndex2level(level + 1)))
                     Saver.Instance.sceneToLoad += 2;
                 else
-                    Saver.Instance.sceneToLoad = 3;
+                    Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.France;
 				break;
 			
 			case Enums.Peer.Client:
@@ -1112,7 +1112,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 				if (level < 58 && Saver.buildIndex2level(level + 1) <= Saver.Instance.serverFinishedLevel)
                     Saver.Instance.sceneToLoad += 2;
                 else
-                    Saver.Instance.sceneToLoad = 3;
+                    Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.France;
                 break;
         }
 
@@ -1128,7 +1128,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 
     void MainMenuTwoPlayersButtonAction()
     {
-        Saver.Instance.sceneToLoad = 1;
+        Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.MainMenu;
         Saver.Instance.peer = Enums.Peer.None;
 
         TwoPlayersLoadLevel();
@@ -1138,7 +1138,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
     {
         FredericSaveGame.DeleteSaveGame();
         NoteEmitter.Instance.DisconnectGKExtensionEvents();
-        SceneLoader.Instance.LoadLevelAsync(0, false);
+        SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading, false);
     }
 
     public void ShowStatistics()
@@ -1482,12 +1482,12 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 
             Saver.Instance.sceneAfterMovieAndGlobe = Saver.Instance.sceneToLoad + 1;
 			FredericSaveGame.DeleteSaveGame();
-            SceneLoader.Instance.LoadLevelAsync(0, false);
+            SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading, false);
         }
         else
         {
 			FredericSaveGame.DeleteSaveGame();
-            SceneLoader.Instance.LoadLevelAsync(0, false);
+            SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading, false);
 		}
     }
 
@@ -1506,7 +1506,7 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 	{
 		Saver.Instance.sceneToLoad = Application.loadedLevel;
 		FredericSaveGame.DeleteSaveGame();
-		SceneLoader.Instance.LoadLevelAsync(0, false);
+		SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading, false);
 	}
 
     private void MainMenuOnePlayerButtonAction()
@@ -1522,9 +1522,9 @@ public class GameGUI : MonoBehaviour, ISaveGameSupport
 
 	void OnMainMenuFadeFin()
 		{
-			Saver.Instance.sceneToLoad = 1;
+			Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.MainMenu;
 			FredericSaveGame.DeleteSaveGame();
-			SceneLoader.Instance.LoadLevelAsync(0, false);
+			SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading, false);
 		}
 	
     private void GoToFacebook()

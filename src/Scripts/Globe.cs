@@ -194,7 +194,7 @@ public class Globe : BaseCamerasConfig
                 Debug.LogWarning("No scene selected after globe!");
         }
 
-        SceneLoader.Instance.LoadLevelAsync(0);
+        SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading);
     }
 
     /// <summary>

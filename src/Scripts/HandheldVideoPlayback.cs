@@ -156,11 +156,11 @@ public class HandheldVideoPlayback : BaseCutsceneController
 
         if (Saver.Instance.sceneAfterMovieAndGlobe >= 0)
         {
-            Saver.Instance.sceneToLoad = 64;
+            Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.Globe;
         }
         else if (Saver.Instance.movieBackToMenuOverride || movieFinishMode == MovieFinishedMode.BackToMenu)
         {
-            Saver.Instance.sceneToLoad = 1;
+            Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.MainMenu;
 
             if (Saver.Instance.Mode == GameMode.Career)
             {
@@ -191,7 +191,7 @@ public class HandheldVideoPlayback : BaseCutsceneController
         }
 
         if (movieFinishMode != MovieFinishedMode.Interactive || Saver.Instance.movieBackToMenuOverride)
-            SceneLoader.Instance.LoadLevelAsync(0);
+            SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading);
 
         base.enabled = false;
     }
