@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 
-// The other half of SpriteAssetFrame (Product.cs): reading a rectangle of the texture-packer description.
+// The other half of SpriteAssetFrame (SpriteAsset.cs): reading a rectangle of the texture-packer description.
 public partial class SpriteAssetFrame
 {
     // A blank frame, as Unity's serializer makes for an empty [Serializable] field (and needs to copy one).
