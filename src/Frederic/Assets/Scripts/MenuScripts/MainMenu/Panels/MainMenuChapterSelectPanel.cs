@@ -42,13 +42,13 @@ public class MainMenuChapterSelectPanel : BaseMenuPanel
         #region Custom Nav
         SetDefaultNavigation();
 
-        bool isUChucked = finishedLevel >= 6;
+        bool secondRowAvailable = finishedLevel >= 6;
 
         for (int i = 6; i <= 11; i++)
         {
             if (finishedLevel < i)
             {
-                if(isUChucked)
+                if(secondRowAvailable)
                 {
                     if (i-1 <= finishedLevel)
                     {
@@ -95,7 +95,7 @@ public class MainMenuChapterSelectPanel : BaseMenuPanel
             }
         }
 
-        if (isUChucked)
+        if (secondRowAvailable)
         {
             mainMenu.SetButtonNavigation(buttons[12], UIDirection.Up, buttons[6]);
             mainMenu.SetButtonNavigation(buttons[11], UIDirection.Up, buttons[5]);
@@ -114,14 +114,14 @@ public class MainMenuChapterSelectPanel : BaseMenuPanel
     {
         for (int i = 0; i < 6; i++)
         {
-            Selectable nextButton = (i > 0) ? buttons[i - 1] : null;
-            Selectable prevButton = (i < 5) ? buttons[i + 1] : null;
-            mainMenu.SetButtonNavigationAll(buttons[i], null, buttons[i + 6], nextButton, prevButton);
-            Selectable buttonAbove = (i <= 2) ? (buttons[12]) : (mainMenu.backButtonScript);
+            Selectable leftButton = (i > 0) ? buttons[i - 1] : null;
+            Selectable rightButton = (i < 5) ? buttons[i + 1] : null;
+            mainMenu.SetButtonNavigationAll(buttons[i], null, buttons[i + 6], leftButton, rightButton);
+            Selectable buttonBelow = (i <= 2) ? (buttons[12]) : (mainMenu.backButtonScript);
 
-            nextButton = (i > 0) ? buttons[i + 6 - 1] : null;
-            prevButton = (i < 5) ? buttons[i + 6 + 1] : null;
-            mainMenu.SetButtonNavigationAll(buttons[i + 6], buttons[i], buttonAbove, nextButton, prevButton);
+            leftButton = (i > 0) ? buttons[i + 6 - 1] : null;
+            rightButton = (i < 5) ? buttons[i + 6 + 1] : null;
+            mainMenu.SetButtonNavigationAll(buttons[i + 6], buttons[i], buttonBelow, leftButton, rightButton);
         }
     }
 
