@@ -22,9 +22,9 @@ public class SplashCover : BaseCamerasConfig
 				_instance = (UnityEngine.Object.FindObjectOfType(typeof(SplashCover)) as SplashCover);
 				if (_instance == null)
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load(SPLASH_RESOURCE, typeof(GameObject))) as GameObject;
-					gameObject.name = "SplashCover";
-					_instance = (gameObject.GetComponent<SplashCover>() as SplashCover);
+					GameObject go = UnityEngine.Object.Instantiate(Resources.Load(SPLASH_RESOURCE, typeof(GameObject))) as GameObject;
+					go.name = "SplashCover";
+					_instance = (go.GetComponent<SplashCover>() as SplashCover);
 				}
 				_instance.Initialize();
 			}
@@ -51,10 +51,10 @@ public class SplashCover : BaseCamerasConfig
 
 	public bool SetVisible(bool state)
 	{
-		bool isVisible = IsVisible;
+		bool wasVisible = IsVisible;
 		IsVisible = state;
 		AdjustVisible();
-		return isVisible;
+		return wasVisible;
 	}
 
 	public void AdjustVisible()
