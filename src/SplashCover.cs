@@ -24,7 +24,7 @@ public class SplashCover : BaseCamerasConfig
 				{
 					GameObject go = UnityEngine.Object.Instantiate(Resources.Load(SPLASH_RESOURCE, typeof(GameObject))) as GameObject;
 					go.name = "SplashCover";
-					_instance = (go.GetComponent<SplashCover>() as SplashCover);
+					_instance = go.GetComponent<SplashCover>();
 				}
 				_instance.Initialize();
 			}
