@@ -28,10 +28,10 @@ public static class FontStore
 
 	private static void AddFont(SpriteFont f)
 	{
-		SpriteFont[] array = new SpriteFont[FontStore.fonts.Length + 1];
-		FontStore.fonts.CopyTo(array, 0);
-		array[FontStore.fonts.Length] = f;
-		FontStore.fonts = array;
+		SpriteFont[] newFonts = new SpriteFont[FontStore.fonts.Length + 1];
+		FontStore.fonts.CopyTo(newFonts, 0);
+		newFonts[FontStore.fonts.Length] = f;
+		FontStore.fonts = newFonts;
 	}
 
 	private static SpriteFont[] fonts = new SpriteFont[0];
