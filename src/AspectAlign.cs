@@ -102,8 +102,7 @@ public class AspectAlign : MonoBehaviour
 			aspect = aspect > max ? max : aspect;
 			var s = (aspect - min)/(max - min);
 			
-			var tmp = Vector3.Lerp(objectToAlign.localScale, maxScale, s);
-			objectToAlign.localScale = tmp;
+			objectToAlign.localScale = Vector3.Lerp(objectToAlign.localScale, maxScale, s);
 				
 		}
 
