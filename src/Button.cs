@@ -13,7 +13,7 @@ public class Button : MonoBehaviour {
     public const int BLUE_NORMAL = 30;
     public const int BLUE_ACTIVE = 33;
 
-    public static int[] button_index = new int[] { 24, 35, 30, 40, 32, 42, 28, 37 };
+    public static int[] button_index = new int[] { VIOLETT_NORMAL, VIOLETT_ACTIVE, RED_NORMAL, RED_ACTIVE, YELLOW_NORMAL, YELLOW_ACTIVE, GREEN_NORMAL, GREEN_ACTIVE };
 
     public event ClickEventHandler Click;
 
