@@ -220,7 +220,7 @@ public class MenuPiano : MonoBehaviour
             BonusNote.keyCodeList = new List<KeyCode>();
         else BonusNote.keyCodeList.Clear();
 
-        for (int i = 97; i <= 122; i++)
+        for (int i = (int)KeyCode.A; i <= (int)KeyCode.Z; i++)
         {
             if (!keyCodeValues.Contains(i))
                 BonusNote.keyCodeList.Add((KeyCode)i);
