@@ -133,7 +133,7 @@ public class MainMenu : MonoBehaviour
 
     void OnFadeFinished()
     {
-        SceneLoader.Instance.LoadLevelAsync(0 , false );
+        SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading , false );
     }
 
     IEnumerator Start()
@@ -478,18 +478,18 @@ public class MainMenu : MonoBehaviour
 
     public void OnLevelResultsChanged()
     {
-        MainMenuChapterSelectPanel chapterPanel = panels[3] as MainMenuChapterSelectPanel;
+        MainMenuChapterSelectPanel chapterPanel = panels[(int)MenuPanel.ChapterSelect] as MainMenuChapterSelectPanel;
 
         if (chapterPanel != null)
         {
             chapterPanel.SetupChapterButtons();
         }
 
-        MainMenuBonusSelectPanel bonusChapterPanel = panels[5] as MainMenuBonusSelectPanel;
+        MainMenuBonusSelectPanel bonusChapterPanel = panels[(int)MenuPanel.BonusSelect] as MainMenuBonusSelectPanel;
 
         if (bonusChapterPanel != null) bonusChapterPanel.SetupChapterButtons();
 
-        MainMenuMovieSelect movieSelect = panels[6] as MainMenuMovieSelect;
+        MainMenuMovieSelect movieSelect = panels[(int)MenuPanel.MovieSelect] as MainMenuMovieSelect;
         
         if (movieSelect != null) movieSelect.SetMovieAvailabity();
     }
