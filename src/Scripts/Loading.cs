@@ -133,9 +133,9 @@ public class Loading : MonoBehaviour
         {
             isFirstRun = false;
 
-            if (!Saver.isOutsideInitialized && 65 < UnityEngine.SceneManagement.SceneManager.sceneCountInBuildSettings)
+            if (!Saver.isOutsideInitialized && (int)Enums.LevelIndex.WiiUDrcLobby < UnityEngine.SceneManagement.SceneManager.sceneCountInBuildSettings)
             {
-                UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(65);
+                UnityEngine.SceneManagement.SceneManager.LoadSceneAsync((int)Enums.LevelIndex.WiiUDrcLobby);
             }
             else if (Saver.isOutsideInitialized)
             {
@@ -143,7 +143,7 @@ public class Loading : MonoBehaviour
                 {
                     multiplayerExecutedOnDemand = true;
                     Saver.multiManager.InviteLobbyID = LaunchOptions.Instance.inviteLobbyID;
-                    Saver.Instance.sceneToLoad = 2;
+                    Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.MultiplayerMenu;
                 }
 
                 SceneLoader.Instance.Show();
@@ -155,7 +155,7 @@ public class Loading : MonoBehaviour
             {
                 multiplayerExecutedOnDemand = true;
                 Saver.multiManager.InviteLobbyID = LaunchOptions.Instance.inviteLobbyID;
-                Saver.Instance.sceneToLoad = 2;
+                Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.MultiplayerMenu;
             }
 
             SceneLoader.Instance.Show();
