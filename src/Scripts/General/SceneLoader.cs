@@ -153,7 +153,7 @@ public class SceneLoader : BaseCamerasConfig {
             Time.timeScale = 1.0f;
         }
 
-        if (level == 0)
+        if (level == (int)Enums.LevelIndex.Loading)
         {
             if (_isPerformingOperation || _isContinue || !allowLevelLoad)
             {
@@ -201,7 +201,7 @@ public class SceneLoader : BaseCamerasConfig {
 
 		Show();
 
-        if (SceneManager.GetActiveScene().buildIndex == 0)
+        if (SceneManager.GetActiveScene().buildIndex == (int)Enums.LevelIndex.Loading)
         {
             if (!Saver.Instance.IsSaveDataLoaded)
             {
