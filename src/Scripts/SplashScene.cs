@@ -55,7 +55,7 @@ public class SplashScene : MonoBehaviour
 
 	private void OnSplashFinished()
 	{
-		SceneLoader.Instance.LoadLevelAsync(0, false, null);
+		SceneLoader.Instance.LoadLevelAsync((int)Enums.LevelIndex.Loading, false, null);
 	}
 
 	public void OnSkip()
