@@ -31,21 +31,21 @@ public class SplashScene : MonoBehaviour
 		whiteBkg.enabled = false;
 		designed.enabled = false;
 		logo.enabled = true;
-		Fade.Instance.StartFade(Fade.FadeMode.In, false, null, 0f, 0.6666667f);
+		Fade.Instance.StartFade(Fade.FadeMode.In, false, null, 0f, Fade.defaultDuration);
 		yield return new WaitForFade();
 		this.enableFastForward = true;
 		designedAudio.Play();
 		yield return new WaitForSeconds(1f);
-		Fade.Instance.StartFade(Fade.FadeMode.Out, false, null, 0f, 0.6666667f);
+		Fade.Instance.StartFade(Fade.FadeMode.Out, false, null, 0f, Fade.defaultDuration);
 		yield return new WaitForFade();
 		whiteBkg.enabled = true;
 		designed.enabled = true;
 		logo.enabled = false;
-		Fade.Instance.StartFade(Fade.FadeMode.In, false, null, 0f, 0.6666667f);
+		Fade.Instance.StartFade(Fade.FadeMode.In, false, null, 0f, Fade.defaultDuration);
 		yield return new WaitForFade();
 		yield return new WaitForSeconds(3f);
 		this.enableFastForward = false;
-		Fade.Instance.StartFade(Fade.FadeMode.Out, false, null, 0f, 0.6666667f);
+		Fade.Instance.StartFade(Fade.FadeMode.Out, false, null, 0f, Fade.defaultDuration);
 		yield return new WaitForFade();
 		whiteBkg.enabled = false;
 		designed.enabled = false;
@@ -72,7 +72,7 @@ public class SplashScene : MonoBehaviour
 		}
 		else
 		{
-			Fade.Instance.StartFade(Fade.FadeMode.Out, true, new Action(OnSplashFinished), 0f, 0.6666667f);
+			Fade.Instance.StartFade(Fade.FadeMode.Out, true, new Action(OnSplashFinished), 0f, Fade.defaultDuration);
 		}
 	}
 
