@@ -362,9 +362,9 @@ public class GameMainMenu : BaseCamerasConfig {
         DisplayBoard(MenuBorads.Main, true);
 
         DisplayBackground(MenuBackgrounds.Bkg0, true);
-		mainButtons [10].gameObject.SetActive (false); // restore
-		chapterSelectButtons [2].gameObject.SetActive (false);
-        mainButtons[10].gameObject.SetActive(false);
+		mainButtons [(int)MainBoardButtons.Restore].gameObject.SetActive (false); // restore
+		chapterSelectButtons [(int)ChapterSelectBoardButtons.Unlock].gameObject.SetActive (false);
+        mainButtons[(int)MainBoardButtons.Restore].gameObject.SetActive(false);
 
         ConnectMainButtons();
 		ConnectCompetitionButtons();
@@ -483,11 +483,11 @@ public class GameMainMenu : BaseCamerasConfig {
         if(!state)
         {
             continueParent.SetActive(false);
-            playButtons[2].gameObject.SetActive(false);
+            playButtons[(int)PlayBoradButtons.Continue].gameObject.SetActive(false);
             return;
         }
 
-        playButtons[2].gameObject.SetActive(true);
+        playButtons[(int)PlayBoradButtons.Continue].gameObject.SetActive(true);
 
         continueParent.SetActive(true);
 
@@ -704,9 +704,9 @@ public class GameMainMenu : BaseCamerasConfig {
 		CancelInvoke("DisplayMainBoard");
 		DisplayBoard (MenuBorads.Main, false);
 		DisplayBackground (MenuBackgrounds.Bkg0);
-		mainButtons [10].gameObject.SetActive (false); // restore
-		playButtons [4].gameObject.SetActive (false); ///reset progress
-		chapterSelectButtons [2].gameObject.SetActive (false);///reset chapter select progress
+		mainButtons [(int)MainBoardButtons.Restore].gameObject.SetActive (false); // restore
+		playButtons [(int)PlayBoradButtons.Unlock].gameObject.SetActive (false); ///reset progress
+		chapterSelectButtons [(int)ChapterSelectBoardButtons.Unlock].gameObject.SetActive (false);///reset chapter select progress
     }
 
 	void MainButtonInput (InputPhase inputPhase, BroadcastCollider brodcastCollider)
@@ -857,7 +857,7 @@ public class GameMainMenu : BaseCamerasConfig {
 		DisplayBackground (MenuBackgrounds.Bkg0);
 
         HideChapterDifficultyPopup();
-        chapterSelectButtons[2].gameObject.SetActive(false); ///reset chapter select progress
+        chapterSelectButtons[(int)ChapterSelectBoardButtons.Unlock].gameObject.SetActive(false); ///reset chapter select progress
         SetChapterButtons();
 	}
 	
@@ -1135,7 +1135,7 @@ public class GameMainMenu : BaseCamerasConfig {
 		DisplayBoard (MenuBorads.Help);
 		DisplayBackground (MenuBackgrounds.Bkg3);
 
-		singleHelpBoards [0].SetActive (true);
+		singleHelpBoards [(int)SingleHelpBoards.HelpBoard0].SetActive (true);
 		currentSingleHelpBoard = SingleHelpBoards.HelpBoard0;
 		for (int i = 1; i < singleHelpBoards.Length; i++) {
 			singleHelpBoards [i].SetActive (false);
@@ -1145,8 +1145,8 @@ public class GameMainMenu : BaseCamerasConfig {
 			singleHelp0PopupButtons [i].transform.parent.gameObject.SetActive (false);
 		}
 
-		helpButtons [0].gameObject.SetActive (false);/// previous
-		helpButtons [1].gameObject.SetActive (true); ///next
+		helpButtons [(int)HelpBoardButtons.Previous].gameObject.SetActive (false);/// previous
+		helpButtons [(int)HelpBoardButtons.Next].gameObject.SetActive (true); ///next
 	}
 	
 	void HelpButtonInput (InputPhase inputPhase, BroadcastCollider brodcastCollider)
@@ -1273,7 +1273,7 @@ public class GameMainMenu : BaseCamerasConfig {
 		switch (direction) {
 		
 		case HelpBoardButtons.Next:
-			if ((int)currentSingleHelpBoard < 5) { 
+			if ((int)currentSingleHelpBoard < (int)SingleHelpBoards.HelpBoard5) { 
 				currentSingleHelpBoard = (SingleHelpBoards)((int)currentSingleHelpBoard + 1);
 			}
 			
@@ -1290,14 +1290,14 @@ public class GameMainMenu : BaseCamerasConfig {
 		singleHelpBoards [(int)currentSingleHelpBoard].SetActive (true);
 
 		if (currentSingleHelpBoard == SingleHelpBoards.HelpBoard5) {
-			helpButtons [1].gameObject.SetActive (false);
+			helpButtons [(int)HelpBoardButtons.Next].gameObject.SetActive (false);
 		} else {
-			helpButtons [1].gameObject.SetActive (true);
+			helpButtons [(int)HelpBoardButtons.Next].gameObject.SetActive (true);
 		}
 		if (currentSingleHelpBoard == SingleHelpBoards.HelpBoard0) {
-			helpButtons [0].gameObject.SetActive (false);
+			helpButtons [(int)HelpBoardButtons.Previous].gameObject.SetActive (false);
 		} else {
-			helpButtons [0].gameObject.SetActive (true);
+			helpButtons [(int)HelpBoardButtons.Previous].gameObject.SetActive (true);
 		}
 		
 		if (currentSingleHelpBoard == SingleHelpBoards.HelpBoard0) {
@@ -1384,7 +1384,7 @@ public class GameMainMenu : BaseCamerasConfig {
 	{
 		DisplayBoard (MenuBorads.Play);
 		DisplayBackground (MenuBackgrounds.Bkg0);
-		playButtons [4].gameObject.SetActive (false); ///reset progress
+		playButtons [(int)PlayBoradButtons.Unlock].gameObject.SetActive (false); ///reset progress
 
 		if (!FredericSaveGame.ValidateSaveGame ()) {
 			UpdateContinueInfo();
@@ -1901,8 +1901,8 @@ public class GameMainMenu : BaseCamerasConfig {
         }
         movieSelectBoards[currentMovieSelectBoard].SetActive(true);
 
-        movieSelectButtons[0].gameObject.SetActive(currentMovieSelectBoard> 0);
-        movieSelectButtons[1].gameObject.SetActive(currentMovieSelectBoard < movieSelectBoards.Length-1);
+        movieSelectButtons[(int)MovieSelectBoardButtons.Previous].gameObject.SetActive(currentMovieSelectBoard> 0);
+        movieSelectButtons[(int)MovieSelectBoardButtons.Next].gameObject.SetActive(currentMovieSelectBoard < movieSelectBoards.Length-1);
 
     }
 	
@@ -2093,19 +2093,19 @@ public class GameMainMenu : BaseCamerasConfig {
 
         if (currentMovieSelectBoard == 0)
         {
-            movieSelectButtons[0].gameObject.SetActive(false);
+            movieSelectButtons[(int)MovieSelectBoardButtons.Previous].gameObject.SetActive(false);
         }
         else
         {
-            movieSelectButtons[0].gameObject.SetActive(true);
+            movieSelectButtons[(int)MovieSelectBoardButtons.Previous].gameObject.SetActive(true);
         }
         if (currentMovieSelectBoard == movieSelectBoards.Length - 1)
         {
-            movieSelectButtons[1].gameObject.SetActive(false);
+            movieSelectButtons[(int)MovieSelectBoardButtons.Next].gameObject.SetActive(false);
         }
         else
         {
-            movieSelectButtons[1].gameObject.SetActive(true);
+            movieSelectButtons[(int)MovieSelectBoardButtons.Next].gameObject.SetActive(true);
         }
     }
 
@@ -2280,7 +2280,7 @@ public class GameMainMenu : BaseCamerasConfig {
 
 		case MenuBorads.BTWiFiServer:
 			menuBoards[9].SetActive(false);
-			btwifiServerButtons[2].gameObject.SetActive(true);
+			btwifiServerButtons[(int)BTWiFiServerBoardButtons.Back].gameObject.SetActive(true);
 			clientID = string.Empty;
 			break;
 
