@@ -1465,7 +1465,7 @@ public class GameMainMenu : BaseCamerasConfig {
         for (int i = 0; i < arenaButtons.Length; i++)
         {
             arenaButtons[i].brodcastCollider.Input += ArenaButtonInput;
-            arenaButtons[i].text.Text = Saver.Instance.GetLevelBestResult(i + 11).ToString();
+            arenaButtons[i].text.Text = Saver.Instance.GetLevelBestResult(i + (int)Enums.FredericLevel.JapanBonus).ToString();
         }
         if (arenaChapterSelectBack != null)
             (arenaChapterSelectBack.GetComponent(typeof(BroadcastCollider)) as BroadcastCollider).Input += ArenaButtonInput;
@@ -1506,7 +1506,7 @@ public class GameMainMenu : BaseCamerasConfig {
                     break;
             }
             arenaButtons[i].cover.SetActive(!enable);
-            arenaButtons[i].text.Text = Saver.Instance.GetLevelBestResult(i + 11).ToString();
+            arenaButtons[i].text.Text = Saver.Instance.GetLevelBestResult(i + (int)Enums.FredericLevel.JapanBonus).ToString();
         }
     }
 
@@ -1528,7 +1528,7 @@ public class GameMainMenu : BaseCamerasConfig {
                                 DisplayArenaPadlockPopup(Enums.Difficulty.Normal);
                             else
                             {
-                                Saver.Instance.sceneToLoad = 58;
+                                Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.JapanBonus;
                                 DisplayArenaDifficultyPopup();
                             }
                             break;
@@ -1537,7 +1537,7 @@ public class GameMainMenu : BaseCamerasConfig {
                                 DisplayArenaPadlockPopup(Enums.Difficulty.Hard);
                             else
                             {
-                                Saver.Instance.sceneToLoad = 60;
+                                Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.JapanBonusMariaczi;
                                 DisplayArenaDifficultyPopup();
                             }
                             break;
@@ -1546,7 +1546,7 @@ public class GameMainMenu : BaseCamerasConfig {
                                 DisplayArenaPadlockPopup(Enums.Difficulty.Chopin);
                             else
                             {
-                                Saver.Instance.sceneToLoad = 62;
+                                Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.JapanBonusWitchDoctor;
                                 DisplayArenaDifficultyPopup();
                             }
                             break;
