@@ -2756,6 +2756,6 @@ public class GameMainMenu : BaseCamerasConfig {
 	private void OnFadeFinished()
 	{
 		SceneLoader.Instance.Show ();
-		SceneLoader.Instance.LoadLevelAsync (0);
+		SceneLoader.Instance.LoadLevelAsync ((int)Enums.LevelIndex.Loading);
 	}
 }
