@@ -24,7 +24,7 @@ public class MainMenuBonusSelectPanel : BaseMenuPanel
     {
         for (int i = 0; i < chapterButtons.Length; i++)
         {
-            int stageNum = 11 + i;
+            int stageNum = (int)Enums.FredericLevel.JapanBonus + i;
             bool unlockRequirement = IsArenaUnlocked(stageNum);
             int score = unlockRequirement ? Saver.Instance.GetLevelBestResult(stageNum) : 0;
 
@@ -37,13 +37,13 @@ public class MainMenuBonusSelectPanel : BaseMenuPanel
     {
         switch (stageId)
         {
-            case 11: return Saver.Instance.GetFinishedLevel(Enums.Difficulty.Normal) >= 10 ||
+            case (int)Enums.FredericLevel.JapanBonus: return Saver.Instance.GetFinishedLevel(Enums.Difficulty.Normal) >= 10 ||
                             Saver.Instance.GetFinishedLevel(Enums.Difficulty.Hard) >= 10 ||
                             Saver.Instance.GetFinishedLevel(Enums.Difficulty.Chopin) >= 10;
-            case 12:
+            case (int)Enums.FredericLevel.JapanBonusMariaczi:
                 return Saver.Instance.GetFinishedLevel(Enums.Difficulty.Hard) >= 10 ||
                        Saver.Instance.GetFinishedLevel(Enums.Difficulty.Chopin) >= 10;
-            case 13:
+            case (int)Enums.FredericLevel.JapanBonusWitchDoctor:
                 return Saver.Instance.GetFinishedLevel(Enums.Difficulty.Chopin) >= 10;
         }
 
@@ -60,7 +60,7 @@ public class MainMenuBonusSelectPanel : BaseMenuPanel
         }
         else
         {
-            bonusLockedPanel.SetLockedDifficulty((Enums.Difficulty)(stageId - 11 + 1));
+            bonusLockedPanel.SetLockedDifficulty((Enums.Difficulty)(stageId - (int)Enums.FredericLevel.JapanBonus + 1));
             mainMenu.OpenPopup(MenuPanel.BonusLockedPopup);
         }
     }
