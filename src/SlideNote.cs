@@ -84,8 +84,7 @@ public class SlideNote : Note
 		{
 		case NoteState.Use:
 		{
-			bool num = reader.ReadBoolean();
-			if (num)
+			if (reader.ReadBoolean())
 			{
 				switch (direction)
 				{
