@@ -48,8 +48,8 @@ public class LongNote : Note
         trailTime = reader.ReadSingle();
         var trailEnabled = reader.ReadBoolean();
         trail.enabled = trailEnabled;
-        var trailTime2 = reader.ReadSingle();
-        trail.time = trailTime2;
+        var trailRendererTime = reader.ReadSingle();
+        trail.time = trailRendererTime;
         catchSecond = reader.ReadInt32();
         switch (noteState)
         {
@@ -66,7 +66,7 @@ public class LongNote : Note
                 break;
             case NoteState.Use:
                 trail.enabled = trailEnabled;
-                trail.time = trailTime2;
+                trail.time = trailRendererTime;
                 break;
             default:
                 break;
