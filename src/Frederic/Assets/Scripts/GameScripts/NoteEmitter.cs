@@ -243,12 +243,12 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 		Saver.cheats = reader.ReadBoolean();
 		currentItem = reader.ReadInt32();
 
-		int val = reader.ReadInt32();
-		if( val < 0 ) releaseNotePathList = null;
+		int count = reader.ReadInt32();
+		if( count < 0 ) releaseNotePathList = null;
 		else
 		{
 			releaseNotePathList = new List<int>();
-			for(int i = 0; i < val; i++) releaseNotePathList.Add(reader.ReadInt32());
+			for(int i = 0; i < count; i++) releaseNotePathList.Add(reader.ReadInt32());
 		
 		}
 
@@ -285,11 +285,11 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 
 	private void CheckPosition(GameBinaryReader reader, string checkPointName)
 	{
-		long curTubePosition = reader.BaseStream.Position;
-		long fileTubePosition = reader.ReadInt64();
-		if( fileTubePosition != curTubePosition )
+		long currentPosition = reader.BaseStream.Position;
+		long savedPosition = reader.ReadInt64();
+		if( savedPosition != currentPosition )
 		{
-			if( DebuggerLog.GlobalLog) Debug.LogWarning( string.Format("Checkpoint \"{0}\" failed, saved {1}, current {2}", checkPointName, curTubePosition, fileTubePosition ) );
+			if( DebuggerLog.GlobalLog) Debug.LogWarning( string.Format("Checkpoint \"{0}\" failed, saved {1}, current {2}", checkPointName, currentPosition, savedPosition ) );
 		}
 	}
 
