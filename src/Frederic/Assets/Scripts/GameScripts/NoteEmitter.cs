@@ -364,13 +364,13 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 		child.transform.localRotation = Quaternion.identity;
 		child.transform.localScale = Vector3.one;
 		Saver.Instance.sfxAudioSource = child.GetComponent<AudioSource >();
-		Saver.Instance.sfxAudioSource.volume = 0.90f;
-		Saver.Instance.sfxAudioSource.spatialBlend = 0;
+		Saver.Instance.sfxAudioSource.volume = Saver.DEFAULT_AUDIO_VOL;
+		Saver.Instance.sfxAudioSource.spatialBlend = Saver.DEFAULT_SPATIAL_BLEND;
 
 		AudioListener.volume = Saver.Instance.MasterVolume;
 
-        musicAudioSource.volume = 0.9f;
-		musicAudioSource.spatialBlend = 0;
+        musicAudioSource.volume = Saver.DEFAULT_AUDIO_VOL;
+		musicAudioSource.spatialBlend = Saver.DEFAULT_SPATIAL_BLEND;
 
 		FillPianoStaticFields();
 		
@@ -420,8 +420,8 @@ public class NoteEmitter : MonoBehaviour, ISaveGameSupport
 				{
 					FredericSaveGame.DeleteSaveGame();
 					if (DebuggerLog.GlobalLog) Debug.LogWarning ("Error while reading existing savegame...  exiting to menu");
-					Saver.Instance.sceneToLoad = 1;
-					SceneLoader.Instance.LoadLevelAsync( 0, false, null);
+					Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.MainMenu;
+					SceneLoader.Instance.LoadLevelAsync( (int)Enums.LevelIndex.Loading, false, null);
 				}
 			}
 			else 
