@@ -257,7 +257,7 @@ public class FredericSaveGame : MonoBehaviour
     if (DebuggerLog.GlobalLog) Debug.Log("UpdateSaveGame: " + force);
     if (NoteEmitter.gameUIInstance == null)return;
     //Chequeamos si no esta en gameOver o endReached
-    if (!force && NoteEmitter.gameUIInstance.gameState != 0)return;
+    if (!force && NoteEmitter.gameUIInstance.gameState != GameGUI.GameState.Play)return;
 
     if (DebuggerLog.GlobalLog) Debug.Log("Time check");
 
