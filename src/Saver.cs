@@ -666,13 +666,13 @@ public class Saver : BaseCamerasConfig {
     }
 
     public bool HasDefeatedOnDifferentStages(int stageCount) {
-        int numFigures = 0;
-        for (int fig = 0; fig < levelsData.Length; fig++) {
-            if (levelsData[fig].HasWonAtAnyDifficulty()) {
-                numFigures += 1;
+        int stagesWon = 0;
+        for (int stage = 0; stage < levelsData.Length; stage++) {
+            if (levelsData[stage].HasWonAtAnyDifficulty()) {
+                stagesWon += 1;
             }
         }
-        return numFigures >= stageCount;
+        return stagesWon >= stageCount;
     }
 
     // how many stages were won with the required number of stars
@@ -698,14 +698,14 @@ public class Saver : BaseCamerasConfig {
     public static bool isOutsideInitialized = false;
 
     void NotifyMainMenu() {
-        GameMainMenu mainMenu = FindObjectOfType<GameMainMenu>();
-        if (mainMenu != null) {
-            mainMenu.OnLevelResultsChanged();
+        GameMainMenu gameMainMenu = FindObjectOfType<GameMainMenu>();
+        if (gameMainMenu != null) {
+            gameMainMenu.OnLevelResultsChanged();
         }
 
-        MainMenu mainMenu2 = FindObjectOfType<MainMenu>();
-        if (mainMenu2 != null) {
-            mainMenu2.OnLevelResultsChanged();
+        MainMenu mainMenu = FindObjectOfType<MainMenu>();
+        if (mainMenu != null) {
+            mainMenu.OnLevelResultsChanged();
         }
     }
 
