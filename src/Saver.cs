@@ -33,7 +33,7 @@ public class Saver : BaseCamerasConfig {
     private List<BaseCamerasConfig> configurableCameras = new List<BaseCamerasConfig>();
 
     [HideInInspector]
-    public int sceneToLoad = 1;
+    public int sceneToLoad = (int)Enums.LevelIndex.MainMenu;
     [HideInInspector]
     public Enums.Difficulty difficulty;
     public readonly float[] difficultyMultiplier = { 0.8f, 1f, 1.2f, 1.5f };
@@ -173,7 +173,7 @@ public class Saver : BaseCamerasConfig {
         }
         QualitySettings.vSyncCount = PlayerPrefs.GetInt("Options_VSync", QualitySettings.vSyncCount);
         QualitySettings.antiAliasing = PlayerPrefs.GetInt("Options_AA", QualitySettings.antiAliasing);
-        sceneToLoad = 1;
+        sceneToLoad = (int)Enums.LevelIndex.MainMenu;
         difficulty = Enums.Difficulty.Easy;
         peer = Enums.Peer.None;
         serverFinishedLevel = 0;
@@ -331,12 +331,12 @@ public class Saver : BaseCamerasConfig {
 
     public Enums.FredericLevel ContinueLevel {
         get {
-            _continueLevel = (Enums.FredericLevel)Mathf.Clamp((int)_continueLevel, -1, 10);
+            _continueLevel = (Enums.FredericLevel)Mathf.Clamp((int)_continueLevel, (int)Enums.FredericLevel.Unknown, (int)Enums.FredericLevel.Warsaw2);
             return _continueLevel;
         }
         set {
             if (value != _continueLevel) {
-                _continueLevel = (Enums.FredericLevel)Mathf.Clamp((int)value, -1, 10);
+                _continueLevel = (Enums.FredericLevel)Mathf.Clamp((int)value, (int)Enums.FredericLevel.Unknown, (int)Enums.FredericLevel.Warsaw2);
                 _isDirty = true;
             }
         }
@@ -602,7 +602,7 @@ public class Saver : BaseCamerasConfig {
         }
         GUILayout.EndHorizontal();
 
-        if (SceneManager.GetActiveScene().buildIndex == 1) {
+        if (SceneManager.GetActiveScene().buildIndex == (int)Enums.LevelIndex.MainMenu) {
             LayoutDifficulty(Enums.Difficulty.Easy);
             LayoutDifficulty(Enums.Difficulty.Normal);
             LayoutDifficulty(Enums.Difficulty.Hard);
@@ -1346,7 +1346,7 @@ public class Saver : BaseCamerasConfig {
 
     public int GetCampainScore(Enums.Difficulty difficulty) {
         int total = 0;
-        for (Enums.FredericLevel level = Enums.FredericLevel.France; (int)level <= 10; level++) {
+        for (Enums.FredericLevel level = Enums.FredericLevel.France; level <= Enums.FredericLevel.Warsaw2; level++) {
             if (levelsData[(int)level].IsCompleted(difficulty)) {
                 total += GetScore(level, difficulty);
             }
