@@ -1,9 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using debugMessages;
-using Assets.Scripts.UI.Pages;
-using Assets.Scripts.UI.Panels;
 using GooglePlayGames.BasicApi.Multiplayer;
 using Steamworks;
 using UnityEngine;
