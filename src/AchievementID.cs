@@ -1,5 +1,5 @@
 /// <summary>
-/// The game's 25 achievements, in the order of the <see cref="Achievements"/> table (AchievementDefines.cs).
+/// The game's 25 achievements, in the order of the <see cref="Achievements"/> table (Achievements.cs).
 /// SteamAchievementsStats.InitAchievements maps value i to the Steam achievement "ACHIEVEMENT_i"
 /// and indexes its list by (int)id, so the values run 0..24 with no gaps.
 /// </summary>

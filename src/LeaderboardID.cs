@@ -1,5 +1,5 @@
 /// <summary>
-/// The game's 16 leaderboards, in the order of the <see cref="Leaderboard"/> table (LeadersboardDifenes.cs).
+/// The game's 16 leaderboards, in the order of the <see cref="Leaderboard"/> table (Leaderboard.cs).
 /// Each name is the Steam board's name: SteamAchievementsStats.FindNextLeaderboard looks the board up
 /// with ((LeaderboardID)i).ToString() and keeps its handle at index i, for i = 0..15.
 /// </summary>
