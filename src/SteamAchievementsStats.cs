@@ -198,9 +198,9 @@ public class SteamAchievementsStats
 
 	public void CallDelegate(ref Action<bool> handler, bool status) {
 		if (handler != null) {
-			Action<bool> temp = handler;
+			Action<bool> callback = handler;
 			handler = null;
-			temp (status);
+			callback (status);
 		}
 	}
 
@@ -422,9 +422,9 @@ public class SteamAchievementsStats
 
 	public void CallLeaderboardDelegate(ref Action<List<LeaderboardEntry_t>> handler, List<LeaderboardEntry_t> list) {
 		if (handler != null) {
-			Action<List<LeaderboardEntry_t>> temp = handler;
+			Action<List<LeaderboardEntry_t>> callback = handler;
 			handler = null;
-			temp (list);
+			callback (list);
 		}
 	}
 

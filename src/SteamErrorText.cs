@@ -13,16 +13,16 @@ public class SteamErrorText : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool joystickButtonDown = false;
 		for (KeyCode keyCode = KeyCode.Joystick1Button0; keyCode <= KeyCode.Joystick8Button19; keyCode++)
 		{
 			if (Input.GetKeyDown(keyCode))
 			{
-				flag = true;
+				joystickButtonDown = true;
 				break;
 			}
 		}
-		if (Input.anyKeyDown || !string.IsNullOrEmpty(Input.inputString) || Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1) || flag || Input.touchCount > 0)
+		if (Input.anyKeyDown || !string.IsNullOrEmpty(Input.inputString) || Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1) || joystickButtonDown || Input.touchCount > 0)
 		{
 			if (DebuggerLog.GlobalLog)
 			{

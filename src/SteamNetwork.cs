@@ -110,9 +110,9 @@ public class SteamNetwork
 	{
 		get
 		{
-			CSteamID steamID = SteamMatchmaking.GetLobbyOwner(this.m_Lobby);
-			CSteamID steamID2 = SteamUser.GetSteamID();
-			return steamID == steamID2;
+			CSteamID lobbyOwner = SteamMatchmaking.GetLobbyOwner(this.m_Lobby);
+			CSteamID localUser = SteamUser.GetSteamID();
+			return lobbyOwner == localUser;
 		}
 	}
 
@@ -270,38 +270,38 @@ public class SteamNetwork
 
 	public Texture2D GetUserAvatar(CSteamID steamID)
 	{
-		Texture2D texture2D = null;
+		Texture2D texture = null;
 		try
 		{
-			int num = 64;
+			int avatarSize = 64;
 			int mediumFriendAvatar = SteamFriends.GetMediumFriendAvatar(steamID);
 			if (mediumFriendAvatar == 0)
 			{
 				return null;
 			}
-			bool flag = false;
-			texture2D = new Texture2D(num, num, TextureFormat.RGBA32, false);
+			bool imageLoaded = false;
+			texture = new Texture2D(avatarSize, avatarSize, TextureFormat.RGBA32, false);
 			byte[] data = new byte[0];
 			if (mediumFriendAvatar > 0)
 			{
-				int num2 = 4 * num * num;
-				data = new byte[num2];
-				flag = SteamUtils.GetImageRGBA(mediumFriendAvatar, data, num2);
+				int bufferSize = 4 * avatarSize * avatarSize;
+				data = new byte[bufferSize];
+				imageLoaded = SteamUtils.GetImageRGBA(mediumFriendAvatar, data, bufferSize);
 			}
-			if (flag)
+			if (imageLoaded)
 			{
-				texture2D.LoadRawTextureData(data);
-				texture2D.Apply();
-				return texture2D;
+				texture.LoadRawTextureData(data);
+				texture.Apply();
+				return texture;
 			}
 		}
 		catch (Exception ex)
 		{
 			Debug.Log(ex.Message);
 		}
-		if (texture2D != null)
+		if (texture != null)
 		{
-			UnityEngine.Object.Destroy(texture2D);
+			UnityEngine.Object.Destroy(texture);
 		}
 		return null;
 	}
