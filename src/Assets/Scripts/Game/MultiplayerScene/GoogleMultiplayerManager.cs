@@ -14,15 +14,15 @@ public class GoogleMultiplayerManager : MonoBehaviour
     
     public bool Connect()
     {
-        string s = CheckInternetConnection("http://google.com");
+        string page = CheckInternetConnection("http://google.com");
 
-        if(s == string.Empty)
+        if(page == string.Empty)
         {
             _toast.CreateToast("No internet connection!", 0);
             return false;
         }
 
-        if(!s.Contains("schema.org/WebPage"))
+        if(!page.Contains("schema.org/WebPage"))
         {
             _toast.CreateToast("No internet connection!", 0);
             return false;
@@ -79,7 +79,7 @@ public class GoogleMultiplayerManager : MonoBehaviour
     {
         string retResource = string.Empty;
         HttpWebResponse webResponse;
-        bool resCode;
+        bool statusOk;
 
         var webRequest = (HttpWebRequest)WebRequest.Create(resource);
 
@@ -87,13 +87,13 @@ public class GoogleMultiplayerManager : MonoBehaviour
         {
             using (webResponse = (HttpWebResponse)webRequest.GetResponse())
             {
-                resCode = (int)webResponse.StatusCode >= 200 && (int)webResponse.StatusCode < 299;
+                statusOk = (int)webResponse.StatusCode >= 200 && (int)webResponse.StatusCode < 299;
 
-                if(resCode)
-                    using (StreamReader st = new StreamReader(webResponse.GetResponseStream()))
+                if(statusOk)
+                    using (StreamReader reader = new StreamReader(webResponse.GetResponseStream()))
                     {
                         char[] content = new char[80];
-                        st.Read(content, 0, content.Length);
+                        reader.Read(content, 0, content.Length);
                         foreach(char c in content)
                         {
                             retResource += c;

@@ -211,20 +211,20 @@ public class GoogleMultiplayerPlayerSelector : MonoBehaviour {
 
     public static string[] Desserialize(byte[] data)
     {
-        string[] a = new string[4];
+        string[] profile = new string[4];
 
         using (var ms = new MemoryStream(data))
         {
             using (var reader = new BinaryReader(ms))
             {
-                a[0] = reader.ReadString();
-                a[1] = reader.ReadString();
-                a[2] = reader.ReadString();
-                a[3] = reader.ReadString();
+                profile[0] = reader.ReadString();
+                profile[1] = reader.ReadString();
+                profile[2] = reader.ReadString();
+                profile[3] = reader.ReadString();
             }
 
         }
 
-        return a;
+        return profile;
     }
 }

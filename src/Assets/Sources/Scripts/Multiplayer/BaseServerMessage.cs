@@ -14,24 +14,24 @@ public class BaseServerMessage
 
 	public byte[] ToBytes()
 	{
-        byte[] array = null;
+        byte[] bytes = null;
         using (MemoryStream stream = new MemoryStream())
         {
-            using (BinaryWriter writeMessage = new BinaryWriter(stream))
+            using (BinaryWriter writer = new BinaryWriter(stream))
             {
-                this.Write(writeMessage);
+                this.Write(writer);
             }
-            array = stream.ToArray();
+            bytes = stream.ToArray();
         }
-		return array;
+		return bytes;
 	}
 
 	public static T ReadMessage<T>(byte[] buffer) where T : BaseServerMessage
 	{
 		T serverMessage = null;
-		using (BinaryReader message = new BinaryReader (new MemoryStream (buffer)))
+		using (BinaryReader reader = new BinaryReader (new MemoryStream (buffer)))
 		{
-			serverMessage = (T) System.Activator.CreateInstance (typeof(T), message);
+			serverMessage = (T) System.Activator.CreateInstance (typeof(T), reader);
         }
         return serverMessage;
 	}
