@@ -241,11 +241,11 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
         }
     }
 
-    public void UpdateOpponent(int data)
+    public void UpdateOpponent(int charId)
     {
         UpdatePlayerSelection(1);
-        playerSelectors[1].RefreshPlayer(data);
-        multiManager.Player2Figure = (Enums.Figure)data;
+        playerSelectors[1].RefreshPlayer(charId);
+        multiManager.Player2Figure = (Enums.Figure)charId;
     }
 
     public void OnShowInvitationsButtonPressed()
@@ -378,35 +378,35 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
                 Debug.Log("OnLobbyOwnerChanged " + imLobbyOwner);
             }
             scheme = imLobbyOwner ? SelectionScheme.Owner : SelectionScheme.Memeber;
-            Color black = imLobbyOwner ? lobbyOwnerColor : lobbyMembeColor;
-            Color white = imLobbyOwner ? lobbyMembeColor : lobbyOwnerColor;
+            Color playerColor = imLobbyOwner ? lobbyOwnerColor : lobbyMembeColor;
+            Color opponentColor = imLobbyOwner ? lobbyMembeColor : lobbyOwnerColor;
             playerFocusColors = imLobbyOwner ? new Color[] { lobbyOwnerColorPressed, lobbyOwnerColor } : new Color[] { lobbyMemberColorPressed, lobbyMembeColor };
-            focusImages[0].color = black;
-            focusImages[1].color = white;
+            focusImages[0].color = playerColor;
+            focusImages[1].color = opponentColor;
 
-            avatarPanel[0].background.color = black;
-            avatarPanel[1].background.color = white;
+            avatarPanel[0].background.color = playerColor;
+            avatarPanel[1].background.color = opponentColor;
 
-            playerSelectors[0].readyButtonSelectedImage.color = black;
-            playerSelectors[1].readyButtonSelectedImage.color = white;
+            playerSelectors[0].readyButtonSelectedImage.color = playerColor;
+            playerSelectors[1].readyButtonSelectedImage.color = opponentColor;
 
-            black.a = 0.3f;
-            white.a = 0.3f;
-            selectImages[0].color = black;
-            selectImages[1].color = white;
+            playerColor.a = 0.3f;
+            opponentColor.a = 0.3f;
+            selectImages[0].color = playerColor;
+            selectImages[1].color = opponentColor;
 
-            black.a = 0.24f;
-            white.a = 0.24f;
+            playerColor.a = 0.24f;
+            opponentColor.a = 0.24f;
 
-            avatarPanel[0].gradient.color = black;
-            avatarPanel[1].gradient.color = white;
+            avatarPanel[0].gradient.color = playerColor;
+            avatarPanel[1].gradient.color = opponentColor;
         }
         UpdateSelection();
     }
 
-    public void OnButtonNormal(UIButtonBase uIButtonBase, Enums.Figure figure)
+    public void OnButtonNormal(UIButtonBase button, Enums.Figure figure)
     {
-        if (highlightedButton == uIButtonBase)
+        if (highlightedButton == button)
         {
             highlightedButton = null;
             focusImages[0].enabled = false;
@@ -419,12 +419,12 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
         }
     }
 
-    public void OnButtonHighlighted(UIButtonBase uIButtonBase, Enums.Figure figure)
+    public void OnButtonHighlighted(UIButtonBase button, Enums.Figure figure)
     {
         focusImages[0].enabled = true;
-        focusImages[0].transform.position = uIButtonBase.transform.position;
+        focusImages[0].transform.position = button.transform.position;
         focusImages[0].color = playerFocusColors[1];
-        highlightedButton = uIButtonBase;
+        highlightedButton = button;
     }
 
     public bool IsPreviewAvailable(int playerId)
@@ -457,9 +457,9 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
 
     public void UpdateFaces(int playerId, int currentPlayerId)
     {
-        int lobbyOwnerId = 1 - playerId;
+        int otherPlayerId = 1 - playerId;
         int newFigureId = GetNextFigure(currentPlayerId);
-        if (playerId == 1 && currentPlayerId == playerSelectors[lobbyOwnerId].CurrentPlayerID)
+        if (playerId == 1 && currentPlayerId == playerSelectors[otherPlayerId].CurrentPlayerID)
         {
             if (multiManager.ImLobbyOwner)
             {
@@ -468,7 +468,7 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
             }
             else
             {
-                ReplaceCharacter(lobbyOwnerId, newFigureId);
+                ReplaceCharacter(otherPlayerId, newFigureId);
                 multiManager.UpdateLobbyCharID(newFigureId);
             }
         }
@@ -484,33 +484,33 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
         UpdatePlayerSelection(playerId);
     }
 
-    public void OnPressed(UIButtonBase uIButtonBase)
+    public void OnPressed(UIButtonBase button)
     {
-        if(!playerSelectors[1].Validate(uIButtonBase.figure))
+        if(!playerSelectors[1].Validate(button.figure))
         {
             return;
         }
 
-        if (selectedButtons[0] == uIButtonBase)
+        if (selectedButtons[0] == button)
         {
             return;
         }
 
         focusImages[0].enabled = true;
-        focusImages[0].transform.position = uIButtonBase.transform.position;
+        focusImages[0].transform.position = button.transform.position;
         focusImages[0].color = playerFocusColors[0];
-        highlightedButton = uIButtonBase;
+        highlightedButton = button;
         if (IsPreviewAvailable(0))
         {
-            multiManager.Player1Figure = uIButtonBase.figure;
-            selectedButtons[0] = uIButtonBase;
+            multiManager.Player1Figure = button.figure;
+            selectedButtons[0] = button;
             UpdatePlayerSelection(0);
-            multiManager.UpdateLobbyCharID((int)uIButtonBase.figure);
-            playerSelectors[0].RefreshPlayer((int)uIButtonBase.figure);
+            multiManager.UpdateLobbyCharID((int)button.figure);
+            playerSelectors[0].RefreshPlayer((int)button.figure);
         }
     }
 
-    public void OnDisabled(UIButtonBase uIButtonBase, Enums.Figure figure)
+    public void OnDisabled(UIButtonBase button, Enums.Figure figure)
     {
         focusImages[0].enabled = false;
         focusImages[0].color = new Color(1f, 1f, 1f, 0f);
