@@ -629,14 +629,14 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient, INetworkReceive
         int id = -1;
         if (!lobbyMemberByIds.ContainsValue(member.steamID.m_SteamID))
         {
-            foreach (var t in lobbyMemberByIds)
+            foreach (var entry in lobbyMemberByIds)
             {
-                if (t.Value == 0)
+                if (entry.Value == 0)
                 {
-					if (t.Key == 0 && steamNetwork.GetSteamID() != member.steamID.m_SteamID)
+					if (entry.Key == 0 && steamNetwork.GetSteamID() != member.steamID.m_SteamID)
 						continue;
 
-					id = t.Key;
+					id = entry.Key;
 					if (DebuggerLog.Multiplayer)
 						Debug.LogWarning("UpdateLobbyMemberId-> New member in dictonary! Id: " + id);
 					break;
@@ -645,11 +645,11 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient, INetworkReceive
         }
         else
         {
-            foreach (var t in lobbyMemberByIds)
+            foreach (var entry in lobbyMemberByIds)
             {
-                if (t.Value == member.steamID.m_SteamID)
+                if (entry.Value == member.steamID.m_SteamID)
                 {
-                    id = t.Key;
+                    id = entry.Key;
                     if (DebuggerLog.Multiplayer)
                         Debug.LogWarning("UpdateLobbyMemberId-> Found member in dictonary! Id: " + id);
                     break;
@@ -842,16 +842,16 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient, INetworkReceive
         return steamNetwork.GetLobbyByIndex(id);
     }
 
-    public LobbyMember GetLobbyMember(ulong streamId)
+    public LobbyMember GetLobbyMember(ulong steamId)
     {
-        if (lobbyMembers.ContainsKey(streamId))
+        if (lobbyMembers.ContainsKey(steamId))
         {
-            return lobbyMembers[streamId];
+            return lobbyMembers[steamId];
         }
 
-        if (leftMembers.ContainsKey(streamId))
+        if (leftMembers.ContainsKey(steamId))
         {
-            return leftMembers[streamId];
+            return leftMembers[steamId];
         }
 
         return null;
@@ -1764,7 +1764,7 @@ protected void SendPing()
 
     public List<int> GetPlayerIdsList()
     {
-        List<int> lst = new List<int>();
+        List<int> charIds = new List<int>();
         for (int i = 0; i < lobbyMemberByIds.Count; ++i)
         {
             if (lobbyMemberByIds[i] > 0)
@@ -1772,12 +1772,12 @@ protected void SendPing()
                 LobbyMember member = GetLobbyMemberById(i);
                 if (member != null)
                 {
-                    lst.Add(member.charId);
+                    charIds.Add(member.charId);
                 }
             }
         }
 
-        return lst;
+        return charIds;
     }
 
 	public void OnPlayerReady() 
