@@ -953,7 +953,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient, INetworkReceive
 
     public void SendRoundEndMessageToOtherPlayer(float advantage, int score, int stars, int accuracy, int comboAmount, int notesCatched)
     {
-        SendRoundEndMessage((ulong)1, advantage, score, stars, accuracy, comboAmount, notesCatched);
+        SendRoundEndMessage(1, advantage, score, stars, accuracy, comboAmount, notesCatched);
     }
 
     public void SendRoundEndMessage(ulong id, float advantage, int score, int stars, int accuracy, int comboAmount, int notesCatched)
@@ -1359,7 +1359,7 @@ protected void SendPing()
             Debug.Log("SearchGames");
         clientState = ClientState.SearchingLobby;
         if (Application.platform == RuntimePlatform.Android){
-			GooglePlayGames.PlayGamesPlatform.Instance.RealTime.CreateQuickGame(minGameOpponents, maxGameOpponents, gameVariant,(RealTimeMultiplayerListener)gameListiner);
+			GooglePlayGames.PlayGamesPlatform.Instance.RealTime.CreateQuickGame(minGameOpponents, maxGameOpponents, gameVariant,gameListiner);
 				}
     }
 

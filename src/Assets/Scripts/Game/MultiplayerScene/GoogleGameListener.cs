@@ -100,15 +100,15 @@ public class GoogleGameListener : RealTimeMultiplayerListener
 
        {
             case 'I':
-                CharNr = (int)data[1];
+                CharNr = data[1];
                 _characterSelect.UpdateOpponent(CharNr);
                 break;
             case 'S':
-                StageNr = (int)data[1];
+                StageNr = data[1];
                 _characterSelect.stageSelect.SelectStage(StageNr);
                 break;
             case 'D':
-                DiffNr = (int)data[1];
+                DiffNr = data[1];
                 _characterSelect.difficultySelect.SelectDifficulty(DiffNr);
                 break;
             case 'R':
