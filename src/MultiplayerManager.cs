@@ -95,9 +95,8 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient, INetworkReceive
 
                 if (instance == null)
                 {
-                    var message = "Load resources";
                     if (DebuggerLog.GlobalLog)
-                        Debug.Log(message);
+                        Debug.Log("Load resources");
 
                     var go = Instantiate(Resources.Load<GameObject>("Prefabs/Multiplayer"));
                     go.name = "MultiplayerManager";

@@ -53,8 +53,7 @@ public class Platform : MonoBehaviour
         }
 
         SteamManager.CreateInstanceIfNecessary(go);
-        Platform platform = go.AddComponent<Platform>();
-        return platform;
+        return go.AddComponent<Platform>();
     }
 
     private static GameObject hintGameObject;

@@ -77,8 +77,7 @@ public class SteamNetwork
 
 	public ulong GetSteamID()
 	{
-		CSteamID steamID = SteamUser.GetSteamID();
-		return steamID.m_SteamID;
+		return SteamUser.GetSteamID().m_SteamID;
 	}
 
 	public bool IsLobbyExist

@@ -125,8 +125,7 @@ public class GoogleGameListener : RealTimeMultiplayerListener
                 MultiplayerManager.Instance.OnPlayerUpdate(message, 1);
                 break;
             case 'M':
-                GameNetworkMessage gnmsg = (GameNetworkMessage)data[1];
-                MultiplayerManager.Instance.OnGameNetworkMessage(gnmsg);
+                MultiplayerManager.Instance.OnGameNetworkMessage((GameNetworkMessage)data[1]);
                 break;
             case 'C':
                 MultiplayerManager.Instance.LastMessageTime = Time.unscaledTime;

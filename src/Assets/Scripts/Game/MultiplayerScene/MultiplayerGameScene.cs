@@ -105,8 +105,7 @@ public class MultiplayerGameScene : MonoBehaviour, IMultiplayerScene
 	public void StartTimer(LobbyTimerType type, float timeOut, float currentTime) {}
     public Texture2D GetAvatarTexture(int playerId)
     {
-        Texture2D texture = multiManager.GetPlayerAvatar(playerId);
-        return texture;
+        return multiManager.GetPlayerAvatar(playerId);
     }
 
     public void RefresInGUIPlayerAvatarPanel(int playerId)
