@@ -726,11 +726,11 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient, INetworkReceive
 
     public void ResumeAutoSearchTimer()
     {
-        if (lastElapsedSearchTimer >= 10f)
+        if (lastElapsedSearchTimer >= Saver.AUTOSEARCH_TIMEOUT)
         {
             lastElapsedSearchTimer = Time.unscaledDeltaTime;
         }
-        StartTimer(LobbyTimerType.SearchGame, 10f, lastElapsedSearchTimer);
+        StartTimer(LobbyTimerType.SearchGame, Saver.AUTOSEARCH_TIMEOUT, lastElapsedSearchTimer);
     }
 
     public void PauseAutoSearchTimer()
@@ -1307,7 +1307,7 @@ protected void SendPing()
 
         clientState = ClientState.SearchingLobby;
 
-        SteamMatchmaking.AddRequestLobbyListStringFilter("Version", "v. 1.1", ELobbyComparison.k_ELobbyComparisonEqual);
+        SteamMatchmaking.AddRequestLobbyListStringFilter("Version", Saver.VERSION_STRING, ELobbyComparison.k_ELobbyComparisonEqual);
         SteamMatchmaking.AddRequestLobbyListResultCountFilter(50);
         SteamMatchmaking.AddRequestLobbyListDistanceFilter(ELobbyDistanceFilter.k_ELobbyDistanceFilterDefault);
         steamNetwork.RequestLobbyList();
@@ -1876,7 +1876,7 @@ protected void SendPing()
         steamNetwork.SetLobbyData("SteamID", steamNetwork.GetSteamID().ToString());
         steamNetwork.SetLobbyData("Stage", Saver.Instance.LastMultiLevelID.ToString());
         this.SteamNetwork.SetLobbyData("Difficulty", ((int)Saver.Instance.difficulty).ToString());
-        steamNetwork.SetLobbyData("Version", "v. 1.1");
+        steamNetwork.SetLobbyData("Version", Saver.VERSION_STRING);
     }
 
     void ResetAvatarPanels()

@@ -349,7 +349,7 @@ public class MultiplayerPlayerSelector : MonoBehaviour
 
     public void StartForceReadyTimeout()
     {
-        this.readyButtonTimer.StartTimer(30.0f, PlayGame);
+        this.readyButtonTimer.StartTimer(Saver.MULTI_SETUP_TIMEOUT, PlayGame);
     }
 
     public void PlayGame()

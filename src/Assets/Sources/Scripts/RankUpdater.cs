@@ -55,7 +55,7 @@ public class RankUpdater : MonoBehaviour
         // Update rank and skill label values.
         this.OnRankUpdated(Saver.Instance.LastRank, Saver.Instance.LastSkill, 0);
 
-        if (Saver.Instance.MultiplayerGames >= 5)
+        if (Saver.Instance.MultiplayerGames >= Saver.MIN_MULTIPLAYER_GAMES)
         {
             Platform.Current.DownloadLeaderboardEntries(LeaderboardID.Skill, 0, 0, false, OnLeaderboardDownloaded);
         }

@@ -109,7 +109,7 @@ public class MultiplayerAvatarPanel : AvatarPanel
         if (avatarRank == null)
             return;
 
-        if (Saver.Instance.MultiplayerGames < 5 && isLocalPlayer)
+        if (Saver.Instance.MultiplayerGames < Saver.MIN_MULTIPLAYER_GAMES && isLocalPlayer)
         {
             avatarRank.text = "NOT YET RANKED";
             avatarRank.gameObject.SetActive (true);

@@ -109,7 +109,7 @@ public class MultiplayerGameAvatar : AvatarPanel
         if (avatarRank == null || notYetText == null)
             return;
 
-        if (Saver.Instance.MultiplayerGames < 5 && isLocalPlayer)
+        if (Saver.Instance.MultiplayerGames < Saver.MIN_MULTIPLAYER_GAMES && isLocalPlayer)
         {
             notYetText.SetActive(true);
             avatarRank.gameObject.SetActive (false);

@@ -316,8 +316,8 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
     private void UpdateResolution()
     {
         float aspect = guiCamera.cam.aspect;
-        aspect = Mathf.Clamp(aspect, 4f/3f, 16f/9f);
-        float lerpFactor = ((aspect - (4f/3f)) / (0.44444442f));
+        aspect = Mathf.Clamp(aspect, Saver.ASPECT_MIN, Saver.ASPECT_MAX);
+        float lerpFactor = ((aspect - (Saver.ASPECT_MIN)) / (Saver.ASPECT_MAX - Saver.ASPECT_MIN));
         float pixelOffset = Mathf.Lerp(0.015f, 0f, lerpFactor);
         Vector2 pivot = faceParentTransforms[0].pivot;
         pivot.x = 0.5f + pixelOffset;
@@ -766,7 +766,7 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
         Saver.Instance.sceneToLoad = Saver.level2buildIndex_multi((int)Saver.Instance.multiplayerLevel);
         multiManager.DisableWatchDog();
         multiManager.SetLoadingScene();
-        Fade.Instance.StartFade(Fade.FadeMode.Out, false, OnFadeFinished, 0f, 0.6666667f);
+        Fade.Instance.StartFade(Fade.FadeMode.Out, false, OnFadeFinished, 0f, Fade.defaultDuration);
     }
 
     private void OnFadeFinished()
@@ -905,7 +905,7 @@ public class CharacterSelectScene : MonoBehaviour, IMultiplayerScene
         if (currentScreen == MultiplayerScreen.Menu)
         {
             GUI_Camera.Instance.DisableInput();
-            Fade.Instance.StartFade(Fade.FadeMode.Out, false, OnFinished, 0f, 0.6666667f);
+            Fade.Instance.StartFade(Fade.FadeMode.Out, false, OnFinished, 0f, Fade.defaultDuration);
             currentScreen = MultiplayerScreen.Menu;
         }
         else

@@ -57,7 +57,7 @@ public class GUI_Camera : MonoBehaviour
         Fade.Instance.StartFade(Fade.FadeMode.In, false, delegate
                                                      {
                                                          this.EnableInput();
-                                                     }, 0.0f, 2f / 3f);
+                                                     }, 0.0f, Fade.defaultDuration);
     }
 
     public void EnableInput()
@@ -90,7 +90,7 @@ public class GUI_Camera : MonoBehaviour
     public void OnMessagePanelGoBack()
     {
         this.DisableInput();
-        Fade.Instance.StartFade(Fade.FadeMode.Out, false, this.OnGoBackFadeFinished, 0f, 2f / 3f);
+        Fade.Instance.StartFade(Fade.FadeMode.Out, false, this.OnGoBackFadeFinished, 0f, Fade.defaultDuration);
     }
 
     private void OnGoBackFadeFinished()
