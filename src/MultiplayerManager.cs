@@ -1373,22 +1373,22 @@ protected void SendPing()
         {
             TraceCollider.Instance.DisableInput();
 
-            Saver.Instance.sceneToLoad = 2;
+            Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.MultiplayerMenu;
             FredericSaveGame.DeleteSaveGame();
             Fade.Instance.StartFade(Fade.FadeMode.Out, false, () =>
             {
-                SceneLoader.Instance.LoadLevelAsync(0, false, null);
+                SceneLoader.Instance.LoadLevelAsync((int)Enums.GameScene.LoadingScreen, false, null);
             }, 0f);
         }
 
         if (CharSelScene.currentScreen == CharacterSelectScene.MultiplayerScreen.Lobby)
         {
-            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 2)
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == (int)Enums.LevelIndex.MultiplayerMenu)
             {
-                Saver.Instance.sceneToLoad = 2;
+                Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.MultiplayerMenu;
                 Fade.Instance.StartFade(Fade.FadeMode.Out, false, () =>
                 {
-                    SceneLoader.Instance.LoadLevelAsync(0, false, null);
+                    SceneLoader.Instance.LoadLevelAsync((int)Enums.GameScene.LoadingScreen, false, null);
                 }, 0f);
             }
         }
@@ -2349,9 +2349,9 @@ protected void SendPing()
 
         InviteLobbyID = pCallback.m_ulSteamIDLobby;
 
-        Saver.Instance.sceneToLoad = 2;
+        Saver.Instance.sceneToLoad = (int)Enums.LevelIndex.MultiplayerMenu;
         SceneLoader.Instance.Show();
-        SceneLoader.Instance.LoadLevelAsync(0, false, null);
+        SceneLoader.Instance.LoadLevelAsync((int)Enums.GameScene.LoadingScreen, false, null);
     }
 
     public void OnLobbyEnter(LobbyEnter_t pCallback, EChatRoomEnterResponse enterStatus)

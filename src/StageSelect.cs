@@ -74,7 +74,7 @@ public class StageSelect : MonoBehaviour
         if (!multiManager.ImLobbyOwner)
             return;
 
-        if (selectedLevel == 0)
+        if (selectedLevel == Enums.FredericLevel.France)
             selectedLevel = Enums.FredericLevel.JapanBonusWitchDoctor;
         else
             selectedLevel--;

@@ -22,7 +22,7 @@ public class SteamAchievementsStats
 	List<Achievement_t> m_Achievements;
 	List<Statistic_t> m_localStatistics;
 	List<Statistic_t> m_globalStatistics;
-	protected SteamLeaderboard_t[] leaderboards = new SteamLeaderboard_t[16];
+	protected SteamLeaderboard_t[] leaderboards = new SteamLeaderboard_t[Leaderboard.Count];
 
 	private Action<LeaderboardID, LeaderboardScoreUploaded_t> onLeaderboardUplodedCallback;
 	private List<LeaderboardUploadedCallbackData> leaderboardUploadedCallbacksList = new List<LeaderboardUploadedCallbackData>();
@@ -53,19 +53,19 @@ public class SteamAchievementsStats
 	{
 		m_localStatistics = new List<Statistic_t> ();
 
-		for ( StatisticID iter = StatisticID.highest_combo; (int)iter <= 3; iter++ ) {
+		for ( StatisticID iter = StatisticID.highest_combo; iter <= StatisticID.time_played; iter++ ) {
 			m_localStatistics.Add (new Statistic_t (Statistic_t.StatType.Int, iter));
 		}
 		m_globalStatistics = new List<Statistic_t> ();
 
-		for ( StatisticID iter = StatisticID.highest_combo; (int)iter <= 3; iter++ ) {
+		for ( StatisticID iter = StatisticID.highest_combo; iter <= StatisticID.time_played; iter++ ) {
 			m_globalStatistics.Add (new Statistic_t (Statistic_t.StatType.GlobalInt, iter));
 		}
 	}
       
     private void InitAchievements()
     {
-		int numAchievements = 25;
+		int numAchievements = Achievements.Count;
 
 		m_Achievements = new List<Achievement_t> ();
 
@@ -175,7 +175,7 @@ public class SteamAchievementsStats
 			leaderboards [leaderboardFindIndex] = result.m_hSteamLeaderboard;
 		}
 		leaderboardFindIndex++;
-		if (leaderboardFindIndex < 16) {
+		if (leaderboardFindIndex < Leaderboard.Count) {
 			steamPlatform.Invoke ("FindNextLeaderboards", 0.02f);
 		} else {
 			if(DebuggerLog.Platform) Debug.Log ("All leaderboards found");

@@ -411,7 +411,7 @@ public class SteamNetwork
 				pCallback.m_EChatRoomEnterResponse
 			}));
 		}
-		if (pCallback.m_EChatRoomEnterResponse == 1U)
+		if (pCallback.m_EChatRoomEnterResponse == (uint)EChatRoomEnterResponse.k_EChatRoomEnterResponseSuccess)
 		{
 			this.m_Lobby = new CSteamID(pCallback.m_ulSteamIDLobby);
 		}
