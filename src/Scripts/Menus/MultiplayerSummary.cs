@@ -115,7 +115,7 @@ public class MultiplayerSummary : MonoBehaviour
         if (isWorking && !MultiplayerManager.Instance.ChickenOut)
         {
             elasped += Time.unscaledDeltaTime;
-            bool timeOut = elasped >= this.timeOut;
+            bool timedOut = elasped >= this.timeOut;
 
             elasped = Mathf.Clamp(elasped, 0, this.timeOut);
 
@@ -128,7 +128,7 @@ public class MultiplayerSummary : MonoBehaviour
                 timerImages[i].fillAmount = val;
             }
 
-            if (timeOut)
+            if (timedOut)
             {
                 isWorking = false;
                 timeOutEvent.Invoke();
