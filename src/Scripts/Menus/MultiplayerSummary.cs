@@ -124,8 +124,7 @@ public class MultiplayerSummary : MonoBehaviour
             for (int i = 0; i < weights.Length; i++)
             {
                 currTimeout -= weights[i];
-                var val = Mathf.Clamp(1 - (currTimeout < 0 ? -currTimeout / weights[i] : 0), 0, maxValues[i]);
-                timerImages[i].fillAmount = val;
+                timerImages[i].fillAmount = Mathf.Clamp(1 - (currTimeout < 0 ? -currTimeout / weights[i] : 0), 0, maxValues[i]);
             }
 
             if (timedOut)
